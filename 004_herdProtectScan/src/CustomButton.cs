@@ -1,0 +1,6 @@
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace herdProtectScan
+{
+}
