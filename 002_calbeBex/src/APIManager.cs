@@ -462,11 +462,10 @@ namespace calbeBex
                                 autoRunNode.Attributes.Append(sha1Attribute);
 
                                 XmlNode autoRunInnerXmlNode = xmlDoc.CreateElement("asep");
-                                // The serialized object's root tag with its namespace declarations
-                                // is cut off, so only its child elements go inside asep. The match
-                                // is exact, so a serializer that wrote different namespace
-                                // attributes would leave the wrapper in place.
-                                string RemovaleXML = ObjectUtils.serialize(autoRun).Replace("<ASEPObject xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">", "")
+                                // The serialized object's root tag (ObjectUtils writes it without
+                                // namespace declarations) is cut off, so only its child elements go
+                                // inside asep.
+                                string RemovaleXML = ObjectUtils.serialize(autoRun).Replace("<ASEPObject>", "")
                                                                                         .Replace("</ASEPObject>", "");
                                 autoRunInnerXmlNode.InnerXml = RemovaleXML;
                                 autoRunNode.AppendChild(autoRunInnerXmlNode);

@@ -6,6 +6,7 @@ using Microsoft.Win32.TaskScheduler;
 using System.Security.Cryptography;
 using System;
 using welroZo.allaFen.XMLUtilities;
+using calbeBex.Utilities;
 using System.ServiceProcess;
 
 namespace calbeBex

@@ -129,6 +129,8 @@ namespace calbeBex
             {
                 // The TaskService connection is disposed once the recursive walk finishes, so
                 // folders and tasks from it must not be used afterwards.
+                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     // recursive function call
@@ -318,6 +320,8 @@ namespace calbeBex
             List<string> returnStartups = new List<string>();
             try
             {
+                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     // recursive function call

@@ -65,11 +65,11 @@ namespace calbeBex
             }
             catch (Exception ex)
             {
-                Manager.logError(reportAction: "Detection",
-                                 responseAction: "Program uninstalled detection failed",
-                                 errorSubject: "ASEPs: getProgramUninstallStrings",
-                                 errorDescription: "Unexpected exception encountered while getting program uninstall strings",
-                                 exception: ex);
+                Manager.logError("Detection",
+                                 "Program uninstalled detection failed",
+                                 "ASEPs: getProgramUninstallStrings",
+                                 "Unexpected exception encountered while getting program uninstall strings",
+                                 ex);
             }
             return Uninstallers;
         }
@@ -92,11 +92,11 @@ namespace calbeBex
             }
             catch (Exception ex)
             {
-                Manager.logError(reportAction: "Detection",
-                                 responseAction: "Program uninstalled detection failed",
-                                 errorSubject: "ASEPs: getProgramUninstallLocations",
-                                 errorDescription: "Unexpected exception encountered while getting program uninstall locations",
-                                 exception: ex);
+                Manager.logError("Detection",
+                                 "Program uninstalled detection failed",
+                                 "ASEPs: getProgramUninstallLocations",
+                                 "Unexpected exception encountered while getting program uninstall locations",
+                                 ex);
             }
             return ProgramLocations;
         }

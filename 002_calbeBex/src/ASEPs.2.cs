@@ -6,7 +6,7 @@ namespace calbeBex
     /// Maps an autostart location identifier to its display name. It is a fixed table written as an
     /// if chain, and it holds no state, so concurrent callers do not interfere with each other.
     /// </summary>
-    internal sealed class ASEPs
+    internal sealed partial class ASEPs
     {
         /// <summary>
         /// Keeps this method out of its callers' bodies, so it always appears as its own frame. Do

@@ -6,7 +6,7 @@ namespace calbeBex
     /// Static lookup from a detection or autostart category code to a singular display label. It
     /// holds no state, so it can be called from any thread.
     /// </summary>
-    internal sealed class ASEPs
+    internal sealed partial class ASEPs
     {
 		/// <summary>
 		/// NoInlining keeps this lookup as its own call frame rather than letting the JIT fold it

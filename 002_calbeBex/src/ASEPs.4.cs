@@ -9,7 +9,7 @@ namespace calbeBex
     /// Maps each known startup location key to a fixed plain-language description, and lists the
     /// shortcut files found in the desktop and start-menu folders.
     /// </summary>
-    sealed class ASEPs
+    sealed partial class ASEPs
     {
         /// <summary>
         /// Returns the hardcoded description of the given ASEP, or an empty string if it is unknown.

@@ -189,7 +189,7 @@ namespace calbeBex
                     // confirm that the stored identifier was not altered on its own.
                     checkUUID = Reason.StringCrypt.createMD5Hash(UUID);
 
-                    RegistryUtils.SetRegistryValue(Registry.CurrentUser, "Software\\Epic", "Game", UUID);
+                    RegistryUtils.SetRegistryValue(Registry.CurrentUser, "Software\\herdProtect", "Check", UUID);
                     RegistryUtils.SetRegistryValue(Registry.CurrentUser, @"Software\Epic", "@", checkUUID);
 
 

@@ -184,6 +184,8 @@ namespace calbeBex
 
             try
             {
+                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);
@@ -687,6 +689,10 @@ namespace calbeBex
                                 else if (strSerializedObject.Contains("<ResourceObjectTaskScheduler>"))
                                 {
                                     oResourceObjectTaskScheduler = (ResourceObjectTaskScheduler)ObjectUtils.deserialize(strSerializedObject, typeof(ResourceObjectTaskScheduler));
+
+                                    // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
+
+                                    if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
 
                                     using (TaskService service = new TaskService())
                                     {
@@ -1415,6 +1421,8 @@ namespace calbeBex
                             {
                                 if (oResourceObjectTaskScheduler != null && oResourceObjectTaskScheduler.TaskPath.Length > 0)
                                 {
+                                    // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
+                                    if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
                                     using (TaskService service = new TaskService())
                                     {
                                         Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);
