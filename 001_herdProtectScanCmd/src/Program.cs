@@ -17,7 +17,8 @@ namespace herdProtectScanCmd
         static void Main(string[] args)
         {
             Console.Title = "herdProtect Scan Utility";
-            Console.SetBufferSize(180, 2000);
+            // Mono can't size the buffer of a real terminal; the menu then runs in the window as it is.
+            try { Console.SetBufferSize(180, 2000); } catch (NotImplementedException) { }
 
             string num;
             bool _continue = true;
@@ -175,8 +176,8 @@ namespace herdProtectScanCmd
                 // The cached connection result is cleared first so canConnectToAPI checks the
                 // running service again instead of reusing an earlier answer.
                 APIManager.clearCanConnectToAPI();
-                APIManager.canConnectToAPI_Errors errorType = APIManager.canConnectToAPI_Errors.NONE;
-                if (APIManager.canConnectToAPI(ref errorType) == false)
+                APIManager.canConnectToAPI_Errors errorType = APIManager.canConnectToAPI_Errors.None;
+                if (APIManager.canConnectToAPI(out errorType) == false)
                 {
                     Console.ForegroundColor = ConsoleColor.Red;
                     Console.WriteLine(@"Verify that herdProtect is correctly installed and running on this machine and you are connected to the internet.  (error type:" + errorType.ToString() + @")");

@@ -1,0 +1,78 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Drives the console program's Main with piped input, as a user at its menu would, against
+    /// the stand-in cloud service. The menu ends with a full scan (choice 1), so one run serves.
+    /// </summary>
+    public class ConsoleProgramTests
+    {
+        private static readonly Lazy<string> Output = new Lazy<string>(() =>
+        {
+            TextReader stdin = Console.In;
+            TextWriter stdout = Console.Out;
+            StringWriter output = new StringWriter();
+            try
+            {
+                Console.SetIn(new StringReader("7\n" + Process.GetCurrentProcess().Id + "\n7\n0\nscan please\n4\n1\n"));
+                Console.SetOut(output);
+                RunMain("herdProtectScanCmd", new string[0]);
+            }
+            finally
+            {
+                Console.SetIn(stdin);
+                Console.SetOut(stdout);
+            }
+            return output.ToString();
+        });
+
+        /// <summary>
+        /// Runs a program's Main as its start does.
+        /// </summary>
+        internal static void RunMain(string program, string[] args)
+        {
+            Assembly.Load(program).GetType(program + ".Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
+        }
+
+        [Fact]
+        public void GetFileDataListsAProcessAndRejectsABadPid()
+        {
+            string pidBlock = Output.Value.Substring(Output.Value.IndexOf("  PID: " + Process.GetCurrentProcess().Id));
+            Assert.StartsWith("  PID: " + Process.GetCurrentProcess().Id + Environment.NewLine + "  File: " + ProcessesUtilsPath(), pidBlock);
+            Assert.Contains("  OK: " + typeof(calbeBex.Manager).Assembly.Location, pidBlock);
+            Assert.Contains("FAILS: Invalid PID", Output.Value);
+        }
+
+        [Fact]
+        public void AnInvalidChoiceIsReported()
+        {
+            Assert.Contains("ERROR: Invalid Input", Output.Value);
+        }
+
+        [Fact]
+        public void NetworkStackTestReachesTheService()
+        {
+            Assert.Contains("SUCCESS: Network Stack test succeeded.", Output.Value);
+        }
+
+        [Fact]
+        public void FullScanCompletesWithItsStatistics()
+        {
+            string results = Output.Value.Substring(Output.Value.IndexOf("Script Results:"));
+            Assert.Contains("The machine appears to be CLEAN.", results);
+            Assert.Matches("Processes Scanned: [1-9]", results);
+            Assert.Matches("Files Scanned: [1-9]", results);
+            Assert.Contains("Number of Files Sent for Analysis:", results);
+        }
+
+        private static string ProcessesUtilsPath()
+        {
+            return calbeBex.Utilities.ProcessesUtils.getFilePathFromPID(Process.GetCurrentProcess().Id);
+        }
+    }
+}
