@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Reflection;
 using Xunit;
 
 namespace Tests
@@ -13,31 +11,7 @@ namespace Tests
     public class ConsoleProgramTests
     {
         private static readonly Lazy<string> Output = new Lazy<string>(() =>
-        {
-            TextReader stdin = Console.In;
-            TextWriter stdout = Console.Out;
-            StringWriter output = new StringWriter();
-            try
-            {
-                Console.SetIn(new StringReader("7\n" + Process.GetCurrentProcess().Id + "\n7\n0\nscan please\n4\n1\n"));
-                Console.SetOut(output);
-                RunMain("herdProtectScanCmd", new string[0]);
-            }
-            finally
-            {
-                Console.SetIn(stdin);
-                Console.SetOut(stdout);
-            }
-            return output.ToString();
-        });
-
-        /// <summary>
-        /// Runs a program's Main as its start does.
-        /// </summary>
-        internal static void RunMain(string program, string[] args)
-        {
-            Assembly.Load(program).GetType(program + ".Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { args });
-        }
+            Programs.Run("herdProtectScanCmd", new string[0], "7\n" + Process.GetCurrentProcess().Id + "\n7\n0\nscan please\n4\n1\n"));
 
         [Fact]
         public void GetFileDataListsAProcessAndRejectsABadPid()

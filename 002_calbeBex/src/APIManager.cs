@@ -913,6 +913,28 @@ namespace calbeBex
         }
 
         /// <summary>
+        /// Posts data to a URL the caller gives, not to the API host, and returns the reply.
+        /// headersText holds further headers as "Name: Value" lines, added when addHeadersText is
+        /// set. A failure after the retries throws to the caller.
+        /// </summary>
+        internal static string uploadString(string url, Dictionary<string, string> headers, string data, int timeout, int maxRetries, string headersText, bool addHeadersText)
+        {
+            Dictionary<string, string> allHeaders = headers != null ? new Dictionary<string, string>(headers) : new Dictionary<string, string>();
+            if (addHeadersText)
+            {
+                foreach (string line in headersText.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int colon = line.IndexOf(':');
+                    if (colon > 0)
+                    {
+                        allHeaders[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+                    }
+                }
+            }
+            return getAPIResponse(url, allHeaders, data, timeout, maxRetries, Strings.hpEventJobEngine);
+        }
+
+        /// <summary>
         /// Default overload: one retry after the first failure.
         /// </summary>
         private static string getAPIResponse(string url, Dictionary<string, string> headers, string data, int timeout, string engine)

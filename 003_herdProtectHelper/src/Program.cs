@@ -231,7 +231,7 @@ namespace herdProtectHelper
                 Manager.ScanOnlyMode = true;
                 Manager.initialize(StringUtils.createMD5Hash(Manager.UUID));
 
-                bool submitted = APIManager.submitFile(filePath, fileHash, true);
+                bool submitted = APIManager.submitFile(filePath, fileHash);
                 Console.WriteLine(submitted.ToString());
 			}
 			catch (Exception e)

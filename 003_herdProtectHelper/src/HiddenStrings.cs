@@ -1,0 +1,13 @@
+// STAND-IN: the helper hides its switch names, argument names, separator and log texts behind this
+// look-up, and its table is not part of the source. By the project rules it decodes nothing: it
+// hands back the id as its decimal digits, so each token is typed as those digits (see README).
+namespace e3nXyWx54eXrMCJOPu
+{
+    internal static class eAcKHQHop2SvdpjExo
+    {
+        internal static string MF9IxeKJg(int id)
+        {
+            return id.ToString();
+        }
+    }
+}
