@@ -75,6 +75,52 @@ namespace calbeBex
         }
 
         /// <summary>
+        /// Lists the installed programs whose uninstall entry runs or shows the file (its
+        /// UninstallString or DisplayIcon), or, with matchInstallLocation, whose InstallLocation
+        /// holds it. Each is added to ASEPObjects as an "Uninstall" ASEP; the uninstall strings
+        /// are returned.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static List<string> getProgramUninstallers(string FilePath, ref List<ASEPObject> ASEPObjects, bool matchInstallLocation)
+        {
+            List<string> Uninstallers = new List<string>();
+            try
+            {
+                foreach (KeyValuePair<RegistryKey, string> kvp in getProgramUninstallLocations())
+                {
+                    foreach (string Program in RegistryUtils.EnumRegistryKeyNames(kvp.Key, kvp.Value))
+                    {
+                        if (Program == null)
+                        {
+                            continue;
+                        }
+                        string ProgramKey = kvp.Value + "\\" + Program;
+                        string UninstallString = RegistryUtils.GetRegistryValue(kvp.Key, ProgramKey, "UninstallString");
+                        string InstallLocation = RegistryUtils.GetRegistryValue(kvp.Key, ProgramKey, "InstallLocation");
+                        if (FileSystemUtils.filePathsMatch(FileSystemUtils.resolveFilePath(UninstallString), FilePath, false)
+                            || FileSystemUtils.filePathsMatch(FileSystemUtils.resolveFilePath(RegistryUtils.GetRegistryValue(kvp.Key, ProgramKey, "DisplayIcon")), FilePath, false)
+                            || (matchInstallLocation && InstallLocation.Length > 2 && FilePath.StartsWith(InstallLocation.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase)))
+                        {
+                            ASEPObject asepObject = new ASEPObject();
+                            asepObject.ASEP = "Uninstall";
+                            asepObject.FilePath = FilePath.ToLower();
+                            asepObject.DisplayName = RegistryUtils.GetRegistryValue(kvp.Key, ProgramKey, "DisplayName");
+                            asepObject.Data1 = UninstallString;
+                            asepObject.addResourceObjectRegistryKey(new ResourceObjectRegistryKey(kvp.Key, ProgramKey));
+                            ASEPObjects.Add(asepObject);
+                            Uninstallers.Add(UninstallString);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Manager.logError("Detection", "Program uninstaller detection failed", "ASEPs: getProgramUninstallers", "Unexpected exception encountered while getting program uninstallers", ex);
+            }
+            return Uninstallers;
+        }
+
+        /// <summary>
         /// Returns the machine-wide and per-user Uninstall keys, each in both the native view and
         /// the Wow6432Node view. Callers walk them in this order.
         /// </summary>

@@ -147,6 +147,8 @@ namespace calbeBex
         internal string FileSignerCertHash;
         internal string FileSignerSubject;
         internal string FileSignerIssuer;
+        /// <summary>The compiler that built the file where it is recognised ("" otherwise).</summary>
+        internal string FileCompiler = "";
         internal string FileSignerSerialNumber;
 
         private int _FileCLRAssembly;

@@ -31,6 +31,15 @@ namespace calbeBex
             internal uint PointerToRawData;
         }
 
+        internal sealed class Import
+        {
+            internal string Name;
+            internal int Ordinal;
+        }
+
+        private readonly byte[] data;
+        private readonly uint importTableRva;
+
         internal DateTime TimeStamp { get; private set; }
         internal bool Is32BitHeader { get; private set; }
         internal OptionalHeader OptionalHeader32 { get; private set; }
@@ -42,7 +51,7 @@ namespace calbeBex
 
         internal PEHeader(string filePath, bool readEntryPoint)
         {
-            byte[] data = File.ReadAllBytes(filePath);
+            data = File.ReadAllBytes(filePath);
             using (BinaryReader reader = new BinaryReader(new MemoryStream(data)))
             {
                 if (reader.ReadUInt16() != 0x5A4D)
@@ -75,6 +84,12 @@ namespace calbeBex
                 header.MinorOperatingSystemVersion = reader.ReadUInt16();
                 reader.ReadBytes(24);
                 header.Subsystem = reader.ReadUInt16();
+                reader.ReadBytes(2 + (Is32BitHeader ? 16 : 32) + 4);
+                if (reader.ReadUInt32() > 1)
+                {
+                    reader.ReadBytes(8);
+                    importTableRva = reader.ReadUInt32();
+                }
                 if (Is32BitHeader)
                 {
                     OptionalHeader32 = header;
@@ -125,6 +140,51 @@ namespace calbeBex
                 }
             }
             FileEntropy = entropy / 8;
+        }
+    
+        private long fileOffset(uint rva)
+        {
+            foreach (IMAGE_SECTION_HEADER section in ImageSectionHeaders)
+            {
+                if (rva >= section.VirtualAddress && rva < section.VirtualAddress + Math.Max(section.VirtualSize, section.SizeOfRawData))
+                {
+                    return section.PointerToRawData + rva - section.VirtualAddress;
+                }
+            }
+            throw new BadImageFormatException("RVA outside the sections");
+        }
+
+        private string readAnsi(long offset)
+        {
+            int end = Array.IndexOf(data, (byte)0, (int)offset);
+            return Encoding.ASCII.GetString(data, (int)offset, end - (int)offset);
+        }
+
+        /// <summary>
+        /// The functions the file imports, by DLL: each by name, or by ordinal where it has none.
+        /// </summary>
+        internal Dictionary<string, List<Import>> getImports()
+        {
+            Dictionary<string, List<Import>> imports = new Dictionary<string, List<Import>>();
+            if (importTableRva == 0)
+            {
+                return imports;
+            }
+            int thunkSize = Is32BitHeader ? 4 : 8;
+            for (long descriptor = fileOffset(importTableRva); BitConverter.ToUInt32(data, (int)descriptor + 12) != 0; descriptor += 20)
+            {
+                List<Import> functions = new List<Import>();
+                imports[readAnsi(fileOffset(BitConverter.ToUInt32(data, (int)descriptor + 12)))] = functions;
+                uint thunks = BitConverter.ToUInt32(data, (int)descriptor);
+                long thunk = fileOffset(thunks != 0 ? thunks : BitConverter.ToUInt32(data, (int)descriptor + 16));
+                for (ulong entry; (entry = Is32BitHeader ? BitConverter.ToUInt32(data, (int)thunk) : BitConverter.ToUInt64(data, (int)thunk)) != 0; thunk += thunkSize)
+                {
+                    bool byOrdinal = (entry >> (thunkSize * 8 - 1)) != 0;
+                    functions.Add(byOrdinal ? new Import { Name = "", Ordinal = (int)(entry & 0xFFFF) }
+                        : new Import { Name = readAnsi(fileOffset((uint)entry) + 2), Ordinal = BitConverter.ToUInt16(data, (int)fileOffset((uint)entry)) });
+                }
+            }
+            return imports;
         }
     }
 }

@@ -29,5 +29,6 @@ namespace calbeBex
 		public String Path;
 		public String Name;
 		public String ManifestPath;
+		public String ID = "";
 	} // End of ResourceObjectChromeExtension
 } // End of namespace

@@ -115,6 +115,20 @@ namespace calbeBex {
         internal static event MalwareDetectionAskEventHandler MalwareDetectionAskEvent;
 
         /// <summary>
+        /// True when the proxy configuration file named in the Internet options is a file on this
+        /// machine; with queueForScan it is also loaded for the cloud scan like any other file.
+        /// </summary>
+        internal static bool isProxyFileDetected(String FilePath, bool queueForScan) {
+            if(!File.Exists(FilePath)) {
+                return false;
+            }
+            if(queueForScan) {
+                loadFileObject(FilePath);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Builds a FileObject and decides whether it needs a cloud check. Files that IsSafe
         /// accepts are marked safe and completed without a request. Files without a cache or with
         /// an expired one are queued, and fresh cache entries are marked completed. An error leaves

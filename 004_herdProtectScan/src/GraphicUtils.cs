@@ -210,7 +210,7 @@ namespace herdProtectScan
                 iconInfo = default(NativeMethods.ICONINFO);
                 // GetIconInfo hands back new colour and mask bitmaps that the caller must delete,
                 // which is why both are freed below once copied.
-                NativeMethods.GetIconInfo(icon.Handle, ref iconInfo);
+                NativeMethods.GetIconInfo(icon.Handle, out iconInfo);
 
                 Bitmap bmp = System.Drawing.Image.FromHbitmap(iconInfo.hbmColor);
 

@@ -52,6 +52,14 @@ namespace herdProtectScan
         }
 
         /// <summary>
+        /// An animation with no duration: it completes at once and End sets the end value.
+        /// </summary>
+        public PropertyAnimation(string propertyName, object instance, object endValue)
+            : this(propertyName, instance, endValue, TimeSpan.Zero, null)
+        {
+        }
+
+        /// <summary>
         /// Prepares animation to begin.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

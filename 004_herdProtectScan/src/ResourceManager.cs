@@ -8,7 +8,7 @@ using calbeBex.Utilities;
 
 namespace herdProtectScan
 {
-    public sealed class ResourceManager
+    public sealed partial class ResourceManager
     {
         /// <summary>
         /// -1 means not yet computed, 1 means Segoe, 0 means not Segoe.
@@ -411,6 +411,14 @@ namespace herdProtectScan
                 // The cursor is shared, not cloned, so callers must not dispose it.
                 return _Cursor_Hand;
             }
+        }
+
+        /// <summary>
+        /// The base name of the program's resources.
+        /// </summary>
+        public String BaseName
+        {
+            get { return global::herdProtectScan.Properties.Resources.ResourceManager.BaseName; }
         }
 
         public Bitmap Bitmap_enginesprites

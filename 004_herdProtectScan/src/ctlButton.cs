@@ -509,7 +509,7 @@ namespace herdProtectScan
                     fillColor = Color.FromArgb(220, 220, 220);
                 }
 
-                using (GraphicsPath path = GraphicUtils.GetRoundRectPath(rectangle3, radius, GraphicUtils.Corners.All))
+                using (GraphicsPath path = GraphicUtils.CreateRoundRect(rectangle3, radius, GraphicUtils.Corners.All))
                 {
                     // With NoBorder set, no face is drawn and only the parent background shows.
                     // The content rectangle is still computed below.

@@ -251,7 +251,7 @@ namespace herdProtectScan
                 int iRadius = 7;
 
                 //draw a border around the control  with a fadeing shadow effect.
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(5, 0, 0, 0), 1F))
                     {
@@ -260,7 +260,7 @@ namespace herdProtectScan
                 }
 
                 rc.Inflate(-1, -1);
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(10, 0, 0, 0), 1F))
                     {
@@ -269,7 +269,7 @@ namespace herdProtectScan
                 }
 
                 rc.Inflate(-1, -1);
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(15, 0, 0, 0), 1F))
                     {
@@ -278,7 +278,7 @@ namespace herdProtectScan
                 }
 
                 rc.Inflate(-1, -1);
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(20, 0, 0, 0), 1F))
                     {
@@ -287,7 +287,7 @@ namespace herdProtectScan
                 }
 
                 rc.Inflate(-1, -1);
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(25, 0, 0, 0), 1F))
                     {
@@ -296,7 +296,7 @@ namespace herdProtectScan
                 }
 
                 rc.Inflate(-1, -1);
-                using (var path = GraphicUtils.RoundRect(rc, iRadius, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, iRadius, GraphicUtils.Corners.All))
                 {
                     using (Pen penBorder = new Pen(Color.FromArgb(30, 0, 0, 0), 1F))
                     {
@@ -306,7 +306,7 @@ namespace herdProtectScan
 
                 // After five insets the card is square-cornered; a 420x310 control gives a card at
                 // (5,5) sized 410x299.
-                using (var path = GraphicUtils.RoundRect(rc, 0, GraphicUtils.Corners.All))
+                using (var path = GraphicUtils.CreateRoundRect(rc, 0, GraphicUtils.Corners.All))
                 {
                     //draw the control background...
                     using (System.Drawing.Brush br = new SolidBrush(Color.FromArgb(255, 255, 255)))

@@ -211,29 +211,29 @@ namespace herdProtectScan
 
                 using (SolidBrush noB = new SolidBrush(Color.FromArgb(220, 220, 220)))
                 {
-                    if (currentStageBulkScan == calbeBex.ScanManager.stageBulkScan.NONE)
+                    if (currentStageBulkScan == calbeBex.ScanManager.stageBulkScan.pre)
                     {
                         pevent.Graphics.FillEllipse(noB, circleRect1);
                     }
 
                     // Stage values are compared as integers, so these checks depend on the enum
                     // declaring its stages in scan order.
-                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.SCANNING_START)
+                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.scanASEPs)
                     {
                         pevent.Graphics.FillEllipse(noB, circleRect2);
                     }
 
-                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.SUBMISSION_INFO)
+                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.connectToCloud)
                     {
                         pevent.Graphics.FillEllipse(noB, circleRect3);
                     }
 
-                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.SUBMISSION_END)
+                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.analysis)
                     {
                         pevent.Graphics.FillEllipse(noB, circleRect4);
                     }
 
-                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.COMPLETING)
+                    if ((int)currentStageBulkScan < (int)calbeBex.ScanManager.stageBulkScan.post)
                     {
                         pevent.Graphics.FillEllipse(noB, circleRect5);
                     }
@@ -245,27 +245,27 @@ namespace herdProtectScan
                 // up dark.
                 using (SolidBrush yesB = new SolidBrush(Color.FromArgb(102, 102, 102)))
                 {
-                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.SELECTING_FILES)
+                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.scanProcesses)
                     {
                         pevent.Graphics.FillEllipse(yesB, circleRect1);
                     }
 
-                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.SCANNING_START)
+                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.scanASEPs)
                     {
                         pevent.Graphics.FillEllipse(yesB, circleRect2);
                     }
 
-                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.SUBMISSION_INFO)
+                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.connectToCloud)
                     {
                         pevent.Graphics.FillEllipse(yesB, circleRect3);
                     }
 
-                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.SUBMISSION_END)
+                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.analysis)
                     {
                         pevent.Graphics.FillEllipse(yesB, circleRect4);
                     }
 
-                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.COMPLETING)
+                    if ((int)this.currentStageBulkScan >= (int)calbeBex.ScanManager.stageBulkScan.post)
                     {
                         pevent.Graphics.FillEllipse(yesB, circleRect5);
                     }

@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using calbeBex.ScanManager;
+using static calbeBex.ScanManager;
 using calbeBex;
-using calbeBex.ScanObject;
+using static calbeBex.ScanObject;
 using calbeBex.Utilities;
 
 namespace herdProtectScan
@@ -158,7 +158,7 @@ namespace herdProtectScan
             this.lnkHeaderSave.Size = new Size(65, 13);
             this.lnkHeaderSave.TabIndex = 14;
             this.lnkHeaderSave.TabStop = true;
-            this.lnkHeaderSave.Text = "";
+            this.lnkHeaderSave.Text = "Save";
             this.lnkHeaderSave.VisitedLinkColor = Color.FromArgb(140, 140, 140);
             this.lnkHeaderSave.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkHeaderSave_LinkClicked);
             // 
@@ -177,7 +177,7 @@ namespace herdProtectScan
             this.lnkHeaderNewScan.Size = new Size(55, 13);
             this.lnkHeaderNewScan.TabIndex = 15;
             this.lnkHeaderNewScan.TabStop = true;
-            this.lnkHeaderNewScan.Text = "";
+            this.lnkHeaderNewScan.Text = "New scan";
             this.lnkHeaderNewScan.VisitedLinkColor = Color.FromArgb(140, 140, 140);
             this.lnkHeaderNewScan.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkHeaderNewScan_LinkClicked);
             // 
@@ -498,7 +498,7 @@ namespace herdProtectScan
                 // characters, so they are never cast to ctlScanResults_Item.
                 foreach (Control oControl in flowPanelDeletections.Controls)
                     if (oControl.Name != _sControlName && oControl.Name.Length == 40 && ((ctlScanResults_Item)oControl).IsExpanded)
-                        ((ctlScanResults_Item)oControl).ctlCollapseDetails();
+                        ((ctlScanResults_Item)oControl).ctlScanResults_Item_DoubleClick();
                 
                 flowPanelDeletections.ResumeLayout();
 

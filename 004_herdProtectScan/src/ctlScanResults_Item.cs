@@ -626,7 +626,7 @@ namespace herdProtectScan
                 // Assumes the parent form is frmMain. Any other host throws here, and the
                 // exception is logged.
                 frmMain oFrmMain = (frmMain)this.ParentForm;
-                oFrmMain.octlScanResults.ExpandOne(this.detectedFileObject.SHA1);
+                oFrmMain.octlScanResults.ctlScanResults_ScrollTo(this.detectedFileObject.SHA1);
 
                 this.ResumeLayout(false);
             }
@@ -780,7 +780,7 @@ namespace herdProtectScan
         private void RemoveWorker(object e)
         {
             // Start off blocking all actions to the scanner results control.
-            ((frmMain)this.ParentForm).octlScanResults.Busy(true);
+            ((frmMain)this.ParentForm).octlScanResults.ctlScanResults_ShowRemovingProgress(true);
 
             string strResult = "";
 
@@ -832,7 +832,7 @@ namespace herdProtectScan
                 else if (oDialogResult == DialogResult.Cancel)
                 {
                     // Just cancel the whole thing.
-                    ((frmMain)this.ParentForm).octlScanResults.Busy(false);
+                    ((frmMain)this.ParentForm).octlScanResults.ctlScanResults_ShowRemovingProgress(false);
                     return;
                 }
             }
@@ -841,7 +841,7 @@ namespace herdProtectScan
             String strQuarantineResult = "";
             // A non-empty return means the quarantine happened. strResult gathers the log text,
             // and blResultSuccess can flag a partial result.
-            strQuarantineResult = Quarantine.quarantineFileObject(this.detectedFileObject, blSkipped, ref strResult, ref blResultSuccess);
+            strQuarantineResult = Quarantine.quarantineFileObject(this.detectedFileObject, blSkipped, out strResult, out blResultSuccess);
 
             // Record the removal results.
             string strResultPath = Path.Combine(Path.Combine(Manager.CurrentDirectory, "temp"), "autoonscan_r_" + this.detectedFileObject.SHA1 + "_" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour + DateTime.Now.Minute + ".log");
@@ -860,7 +860,7 @@ namespace herdProtectScan
             APIManager.sendRemovalResults(this.detectedFileObject.SHA1, (strQuarantineResult.Length > 0), (strQuarantineResult.Length == 0 && strResult.Length > 20 ? strResult : ""));
 
             // Stop blocking actions to the scanner results control.
-            ((frmMain)this.ParentForm).octlScanResults.Busy(false);
+            ((frmMain)this.ParentForm).octlScanResults.ctlScanResults_ShowRemovingProgress(false);
 
             // A clean or acknowledged success keeps the row and hides its action button. Any other
             // success animates the row away, and if that fails, it simply hides it.

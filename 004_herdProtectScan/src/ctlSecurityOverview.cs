@@ -30,10 +30,10 @@ namespace herdProtectScan
 
             // The designer's Calibri fonts are replaced by the shared resource fonts after
             // InitializeComponent, which would otherwise overwrite them.
-            lblHeader.Font = Program.oResourceManager.getHeaderFont();
-            lnkItemOne.Font = Program.oResourceManager.getLinkFont();
-            lnkItemTwo.Font = Program.oResourceManager.getLinkFont();
-            lnkItemThree.Font = Program.oResourceManager.getLinkFont();
+            lblHeader.Font = Program.oResourceManager.Font_Default_Bold;
+            lnkItemOne.Font = Program.oResourceManager.Font_Default;
+            lnkItemTwo.Font = Program.oResourceManager.Font_Default;
+            lnkItemThree.Font = Program.oResourceManager.Font_Default;
         }
 
         /// <summary>

@@ -165,7 +165,7 @@ namespace herdProtectScan
                     base.Padding = new System.Windows.Forms.Padding(6, 28, 6, 7);
                 }
 
-                if (animateshow == true && OSVersion.IsAbove(WindowsVersion.WinXP) == true)
+                if (animateshow == true && OSVersion.IsAbove(WindowsVersion.WindowsXP) == true)
                 {
                     // The form starts fully transparent, and the animation raises Opacity to 1
                     // over 200 ms. The animation runs only on systems above XP.
@@ -206,7 +206,7 @@ namespace herdProtectScan
                         if (_enablecompositeExStyle == true)
                         {
                             // nur bei Windows Vista und höher setzen
-                            if (OSVersion.IsAboveOrEqual(WindowsVersion.WinVista) == true)
+                            if (OSVersion.IsAboveOrEqual(WindowsVersion.WindowsVista) == true)
                             {
                                 // WS_EX_COMPOSITED paints the form and its children bottom-up with
                                 // double buffering. It is added only from Vista onward.
@@ -276,8 +276,16 @@ namespace herdProtectScan
             {
                 return;
             }
-            // set rounded rect
-            IntPtr hRgn = NativeMethods.CreateRoundRectRgn(0, 0, Width + 1, Height, 0, 0);
+            // set rounded rect; where gdi32 is not there (Mono) the form keeps its plain rectangle
+            IntPtr hRgn;
+            try
+            {
+                hRgn = NativeMethods.CreateRoundRectRgn(0, 0, Width + 1, Height, 0, 0);
+            }
+            catch (Exception)
+            {
+                return;
+            }
             try
             {
                 // Region.FromHrgn copies the GDI region, so the native handle is freed straight
@@ -379,7 +387,7 @@ namespace herdProtectScan
                     51,
                     51)))
                 {
-                    using (GraphicsPath path = GraphicUtils.CreateRoundRectanglePath(recttitle, 0, GraphicUtils.Corners.TopLeft | GraphicUtils.Corners.TopRight))
+                    using (GraphicsPath path = GraphicUtils.CreateRoundRect(recttitle, 0, GraphicUtils.Corners.TopLeft | GraphicUtils.Corners.TopRight))
                     {
                         e.Graphics.FillPath(brush, path);
                     }
@@ -427,7 +435,7 @@ namespace herdProtectScan
                         this.ClientRectangle.Width,
                         this.ClientRectangle.Height - 1);
 
-                using (GraphicsPath path = GraphicUtils.CreateRoundRectanglePath(rect, 0, GraphicUtils.Corners.All))
+                using (GraphicsPath path = GraphicUtils.CreateRoundRect(rect, 0, GraphicUtils.Corners.All))
                 {
                     using (Pen outlinePen =
                         new Pen(System.Drawing.Color.FromArgb(

@@ -263,7 +263,7 @@ namespace herdProtectScan
                                     // Alpha rises toward the inside, e.g. 5 up to 130 without
                                     // Metro UI, which gives a gradient that fades outward.
                                     Rectangle rect = new Rectangle(0, 0, this.parentForm.Width + this.sizeoffset, this.parentForm.Height + this.sizeoffset);
-                                    using (GraphicsPath path = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 10 : 5, 0, 0, 0), 1f))
                                         {
@@ -271,7 +271,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path2 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path2 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen2 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 20 : 10, 0, 0, 0), 1f))
                                         {
@@ -279,7 +279,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path3 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path3 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen3 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 30 : 20, 0, 0, 0), 1f))
                                         {
@@ -287,7 +287,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path4 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path4 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen4 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 50 : 30, 0, 0, 0), 1f))
                                         {
@@ -295,7 +295,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path5 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path5 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen5 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 70 : 50, 0, 0, 0), 1f))
                                         {
@@ -303,7 +303,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path6 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path6 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen6 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 90 : 70, 0, 0, 0), 1f))
                                         {
@@ -311,7 +311,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path7 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path7 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen7 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 110 : 90, 0, 0, 0), 1f))
                                         {
@@ -320,7 +320,7 @@ namespace herdProtectScan
                                     }
                                     rect.Inflate(-1, -1);
                                     // This ring alone uses a radius of 15 instead of 11.
-                                    using (GraphicsPath path8 = GraphicUtils.CreateRoundedRectangle(rect, 15, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path8 = GraphicUtils.CreateRoundRect(rect, 15, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen8 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 130 : 110, 0, 0, 0), 1f))
                                         {
@@ -328,7 +328,7 @@ namespace herdProtectScan
                                         }
                                     }
                                     rect.Inflate(-1, -1);
-                                    using (GraphicsPath path9 = GraphicUtils.CreateRoundedRectangle(rect, radius, GraphicUtils.Corners.All))
+                                    using (GraphicsPath path9 = GraphicUtils.CreateRoundRect(rect, radius, GraphicUtils.Corners.All))
                                     {
                                         using (Pen pen9 = new Pen(Color.FromArgb(calbeBex.Utilities.OSVersion.HasMetroUI ? 150 : 130, 0, 0, 0), 1f))
                                         {

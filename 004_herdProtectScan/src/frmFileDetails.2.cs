@@ -297,7 +297,7 @@ namespace herdProtectScan
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static object GetMachineName() { return Environment.MachineName; }
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static object GetProcessCommandLine(int pid) { return calbeBex.Utilities.ProcessesUtils.getProcessCommandLine(pid); }
+		internal static object GetProcessCommandLine(int pid) { return calbeBex.Utilities.ProcessesUtils.getProcessCommandLineWMI(pid); }
 		/// <summary>
 		/// Local time, matching the local-time Process.StartTime. Subtracting one from the other
 		/// gives the uptime, for example 14:30 minus 12:05 is 2 h 25 min.

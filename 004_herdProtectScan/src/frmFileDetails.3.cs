@@ -18,6 +18,26 @@ namespace herdProtectScan
         /// </summary>
         private delegate void DelegateLoadComplete();
 
+        private FileObject oFileObject;
+        private System.Text.StringBuilder sbHTML;
+        private WebBrowser webBrowser1;
+
+        /// <summary>
+        /// Shows the details page that LoadFileDetails built in sbHTML.
+        /// </summary>
+        private void showHTML()
+        {
+            SetDocumentText(webBrowser1, sbHTML.ToString());
+        }
+
+        /// <summary>
+        /// Resolves what an inspected .NET assembly references, for reflection only.
+        /// </summary>
+        private System.Reflection.Assembly resolveAssembly(object sender, System.ResolveEventArgs args)
+        {
+            return (System.Reflection.Assembly)ReflectionOnlyLoad(GetResolveName(args));
+        }
+
 
         #endregion
     }

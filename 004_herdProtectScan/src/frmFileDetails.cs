@@ -63,26 +63,26 @@ namespace herdProtectScan
                 sbHTML.Append("</div>");
 
                 // section for signer entries
-                if (oFileObject.FilePublisher.Length > 0 || oFileObject.FileIssuer.Length > 0)
+                if (oFileObject.FilePublisher.Length > 0 || oFileObject.FileSignerIssuer.Length > 0)
                 {
                     sbHTML.Append("<DIV CLASS=\"row\">");
                     sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">Issuer: </DIV>");
 
-                    if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileIssuer.Length == 0)
+                    if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileSignerIssuer.Length == 0)
                     {
                         sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FilePublisher) + (!oFileObject.WFPProtected ? " <span class=\"danger-red\">(unverified)</span>" : "") + "</div>");
                     }
-                    else if (oFileObject.FilePublisher.Length == 0 && oFileObject.FileIssuer.Length > 0)
+                    else if (oFileObject.FilePublisher.Length == 0 && oFileObject.FileSignerIssuer.Length > 0)
                     {
-                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileIssuer) + "</div>");
+                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileSignerIssuer) + "</div>");
                     }
-                    else if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileIssuer.Length > 0 && String.Equals(oFileObject.FileIssuer, oFileObject.FilePublisher, StringComparison.OrdinalIgnoreCase))
+                    else if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileSignerIssuer.Length > 0 && String.Equals(oFileObject.FileSignerIssuer, oFileObject.FilePublisher, StringComparison.OrdinalIgnoreCase))
                     {
-                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileIssuer) + "</div>");
+                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileSignerIssuer) + "</div>");
                     }
-                    else if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileIssuer.Length > 0)
+                    else if (oFileObject.FilePublisher.Length > 0 && oFileObject.FileSignerIssuer.Length > 0)
                     {
-                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FilePublisher) + "<br>Signed by: " + WebUtility.HtmlEncode(oFileObject.FileIssuer) + "</div>");
+                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FilePublisher) + "<br>Signed by: " + WebUtility.HtmlEncode(oFileObject.FileSignerIssuer) + "</div>");
                     }
                     sbHTML.Append("</DIV>");
                 }
@@ -91,7 +91,7 @@ namespace herdProtectScan
                 {
                     sbHTML.Append("<DIV CLASS=\"row\">");
                     sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Name: </DIV>");
-                    sbHTML.Append("<div class=\"details\">" + oFileObject.FileDisplayNameHTML + "</div>");
+                    sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileDisplayNameFriendly) + "</div>");
                     sbHTML.Append("</DIV>");
                 }
 
@@ -99,7 +99,7 @@ namespace herdProtectScan
                 {
                     sbHTML.Append("<DIV CLASS=\"row\">");
                     sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Description: </DIV>");
-                    sbHTML.Append("<div class=\"details\">" + oFileObject.FileDescriptionHTML + "</div>");
+                    sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileDescriptionFriendly) + "</div>");
                     sbHTML.Append("</DIV>");
                 }
 
@@ -191,7 +191,7 @@ namespace herdProtectScan
                 sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">Size: </DIV>");
                 int iFileSize = 0;
                 int.TryParse(oFileObject.FileSize, out iFileSize);
-                sbHTML.Append("<div class=\"details\">" + HumanBytes(oFileObject.FileSize) + " (" + iFileSize.ToString("n0") + " bytes)</div>");
+                sbHTML.Append("<div class=\"details\">" + StringUtils.FormatBytes(oFileObject.FileSize) + " (" + iFileSize.ToString("n0") + " bytes)</div>");
                 sbHTML.Append("</DIV>");
 
                 List<int> PIDs = new List<int>();
@@ -205,7 +205,7 @@ namespace herdProtectScan
                         try
                         {
                             NetworkStackUtils oNetworkStackUtils = new calbeBex.Utilities.NetworkStackUtils();
-                            oNetworkStackUtils.Read();
+                            oNetworkStackUtils.loadTcpConnections();
 
                             for (int i = 0; i < oNetworkStackUtils.TCPConnections.Count; i++)
                             {
@@ -244,7 +244,7 @@ namespace herdProtectScan
                         }
                         catch (Exception ex)
                         {
-                            Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "network", ex);
+                            Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "network", ex);
                         }
 
                         foreach (int iPID in PIDs)
@@ -270,7 +270,7 @@ namespace herdProtectScan
                                 sbHTML.Append("</DIV>");
                             }
 
-                            String strCommandLine = ProcessesUtils.getProcessCommandLine(iPID);
+                            String strCommandLine = ProcessesUtils.getProcessCommandLineWMI(iPID);
                             if (strCommandLine.Length > 0)
                             {
                                 sbHTML.Append("<DIV CLASS=\"row\">");
@@ -281,13 +281,13 @@ namespace herdProtectScan
 
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Started: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + HumanTimeSpan(new TimeSpan(DateTime.Now.Ticks - oProcess.StartTime.Ticks)) + " ago (" + oProcess.StartTime.ToLocalTime() + ")</div>");
+                            sbHTML.Append("<div class=\"details\">" + StringUtils.FormatTimeSpan_ToMins(new TimeSpan(DateTime.Now.Ticks - oProcess.StartTime.Ticks)) + " ago (" + oProcess.StartTime.ToLocalTime() + ")</div>");
                             sbHTML.Append("</DIV>");
 
-                            int iParentProcessID = ProcessesUtils.GetParentProcessId(oProcess);
+                            int iParentProcessID = ProcessesUtils.getProcessParentPID(oProcess);
                             if (iParentProcessID > 0)
                             {                                    
-                                String strParentProcessPath = ProcessesUtils.GetProcessPathByPid(iParentProcessID);
+                                String strParentProcessPath = ProcessesUtils.getFilePathFromPID(iParentProcessID);
                                 if (strParentProcessPath.Length == 0 && ProcessesUtils.IsUnknownParentProcess(iParentProcessID) == false)
                                 {
                                     strParentProcessPath = "Unknown";
@@ -307,7 +307,7 @@ namespace herdProtectScan
                                 sbHTML.Append("</DIV>");
                             }
 
-                            if (oFileObject.FileName.ToLower().Equals("svchost.exe") || ServiceUtils.isServiceHost(iPID))
+                            if (oFileObject.FileName.ToLower().Equals("svchost.exe") || ProcessesUtils.isProcessService(iPID))
                             {
                                 List<String> Services = ServiceUtils.getServiceNamesFromFilePath(oFileObject.FilePath);
                                 if (Services.Count > 0)
@@ -344,7 +344,7 @@ namespace herdProtectScan
                                         continue;
                                     }
 
-                                    String strRemoteHostname = NetworkStackUtils.getHostName(oTCPConnectionRow.Remote.Address.ToString());
+                                    String strRemoteHostname = NetUtils.getHostName(oTCPConnectionRow.Remote.Address.ToString());
                                     sbHTML.Append("<div>" + WebUtility.HtmlEncode(oTCPConnectionRow.Remote.Address.ToString()) + ":" + oTCPConnectionRow.Remote.Port.ToString() + (strRemoteHostname.Length > 2 ? " (" + WebUtility.HtmlEncode(strRemoteHostname) + ")" : "") + "</div>");
                                     ConnectionsAdded.Add(oTCPConnectionRow.Remote.Address.ToString() + ":" + oTCPConnectionRow.Remote.Port.ToString());
                                 }
@@ -354,15 +354,15 @@ namespace herdProtectScan
 
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Working Set: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + HumanBytes(oProcess.WorkingSet64) + "</div>");
+                            sbHTML.Append("<div class=\"details\">" + StringUtils.FormatBytes(oProcess.WorkingSet64) + "</div>");
                             sbHTML.Append("</DIV>");
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Private Memory: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + HumanBytes(oProcess.PrivateMemorySize64) + "</div>");
+                            sbHTML.Append("<div class=\"details\">" + StringUtils.FormatBytes(oProcess.PrivateMemorySize64) + "</div>");
                             sbHTML.Append("</DIV>");
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Virtual Memory: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + HumanBytes(oProcess.VirtualMemorySize64) + "</div>");
+                            sbHTML.Append("<div class=\"details\">" + StringUtils.FormatBytes(oProcess.VirtualMemorySize64) + "</div>");
                             sbHTML.Append("</DIV>");
 
                             List<String> Modules = new List<String>();
@@ -389,7 +389,7 @@ namespace herdProtectScan
                             }
                             catch (Exception ex)
                             {
-                                Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "modules", ex);
+                                Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "modules", ex);
                             }
 
                             try
@@ -421,7 +421,7 @@ namespace herdProtectScan
                             }
                             catch (Exception exc)
                             {
-                                Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "threads", exc);
+                                Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "threads", exc);
                             }
 
                             List<FileHandleUtils.HandleStruct> oFileHandleStruct = new List<FileHandleUtils.HandleStruct>();                                
@@ -433,7 +433,7 @@ namespace herdProtectScan
                                     sb2.Append("<DIV CLASS=\"process_detection_th\" id=\"handles_" + iPID.ToString() + "\">Handles of process " + iPID.ToString() + "</DIV>");
 
                                     List<String> HandleNamesAdded = new List<String>();
-                                    foreach (FileHandleUtils.HandleStruct oHandleStruct in oFileHandleStruct.OrderBy<FileHandleUtils.HandleStruct, byte>(getHandleSortKey))
+                                    foreach (FileHandleUtils.HandleStruct oHandleStruct in oFileHandleStruct.OrderBy<FileHandleUtils.HandleStruct, byte>(GetObjectTypeNumber))
                                     {   
                                         if (HandleNamesAdded.Contains(oHandleStruct.ObjectName))
                                         {
@@ -451,7 +451,7 @@ namespace herdProtectScan
                             }
                             catch (Exception exc)
                             {
-                                Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "handles", exc);
+                                Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "handles", exc);
                             }
 
                             sbHTML.Append("<DIV CLASS=\"row\">");
@@ -488,12 +488,12 @@ namespace herdProtectScan
                 }
                 catch (Exception ex)
                 {
-                    Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "process", ex);
+                    Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "process", ex);
                 }
 
                 // section for autostart entries of the file
                 List<ASEPObject> lstASEPs = new List<ASEPObject>();
-                ASEPs.getASEPMatchingResourceObjects(oFileObject.FilePathFull, ref lstASEPs);
+                ASEPs.getASEPMatchingResourceObjects(oFileObject.FilePath, ref lstASEPs);
                 if (lstASEPs.Count > 0)
                 {
                     foreach (ASEPObject oASEP in lstASEPs)
@@ -613,7 +613,7 @@ namespace herdProtectScan
                                         sbHTML.Append("</DIV>");
                                     }
 
-                                    String strServiceImagePath = RegistryUtils.getRegistryValue(Registry.LocalMachine, "SYSTEM\\CurrentControlSet\\Services\\" + oService.ServiceName, "ImagePath");
+                                    String strServiceImagePath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, "SYSTEM\\CurrentControlSet\\Services\\" + oService.ServiceName, "ImagePath");
                                     if (strServiceImagePath.Length > 0)
                                     {
                                         sbHTML.Append("<DIV CLASS=\"row\">");
@@ -622,7 +622,7 @@ namespace herdProtectScan
                                         sbHTML.Append("</DIV>");
                                     }
 
-                                    String strServiceAccount = RegistryUtils.getRegistryValue(Registry.LocalMachine, "SYSTEM\\CurrentControlSet\\Services\\" + oService.ServiceName, "ObjectName");
+                                    String strServiceAccount = RegistryUtils.GetRegistryValue(Registry.LocalMachine, "SYSTEM\\CurrentControlSet\\Services\\" + oService.ServiceName, "ObjectName");
                                     if (strServiceAccount.Length > 0)
                                     {
                                         sbHTML.Append("<DIV CLASS=\"row\">");
@@ -709,7 +709,7 @@ namespace herdProtectScan
 
                 // section for uninstall entries of the file
                 List<ASEPObject> lstUninstallers = new List<ASEPObject>();
-                if (ASEPs.getProgramUninstallers(oFileObject.FilePathFull, ref lstUninstallers, true).Count > 0 && lstUninstallers.Count > 0)
+                if (ASEPs.getProgramUninstallers(oFileObject.FilePath, ref lstUninstallers, true).Count > 0 && lstUninstallers.Count > 0)
                 {
                     foreach (ASEPObject oUninstaller in lstUninstallers)
                     {
@@ -806,22 +806,22 @@ namespace herdProtectScan
                 // section for file path value
                 sbHTML.Append("<DIV CLASS=\"row\">");
                 sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">Path: </DIV>");
-                sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(Convert.ToString(oFileObject.FilePathFull)) + "</div>");
+                sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(Convert.ToString(oFileObject.FilePath)) + "</div>");
                 sbHTML.Append("</DIV>");
 
                 // section for md5 value
                 sbHTML.Append("<DIV CLASS=\"row\">");
                 sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">MD5: </DIV>");
-                sbHTML.Append("<div class=\"details\">" + oFileObject.FileMD5 + "</div>");
+                sbHTML.Append("<div class=\"details\">" + oFileObject.MD5 + "</div>");
                 sbHTML.Append("</DIV>");
 
                 // section for sha256 value
                 sbHTML.Append("<DIV CLASS=\"row\">");
                 sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">SHA256: </DIV>");
-                sbHTML.Append("<div class=\"details\">" + oFileObject.FileSHA256 + "</div>");
+                sbHTML.Append("<div class=\"details\">" + oFileObject.SHA256 + "</div>");
                 sbHTML.Append("</DIV>");
 
-                if (oFileObject.FileIsDotNet)
+                if (oFileObject.FileCLRAssembly)
                 {
                     sbHTML.Append("<DIV CLASS=\"row\">");
                     sbHTML.Append(@"<DIV CLASS=""process_detection_th2"">.NET Found: </DIV>");
@@ -832,7 +832,7 @@ namespace herdProtectScan
                 // section for COM registration
                 try
                 {
-                    if (oFileObject.FileName.ToLower().EndsWith(".dll") && oFileObject.FileIsCOMServer)
+                    if (oFileObject.FileName.ToLower().EndsWith(".dll") && oFileObject.FileCOMRegistered)
                     {
                         sbHTML.Append("<DIV CLASS=\"row\">");
                         sbHTML.Append("<DIV CLASS=\"process_detection_th2\">COM Server: </DIV>");
@@ -846,7 +846,7 @@ namespace herdProtectScan
                             int iCLSIDs = 0;
                             foreach (String sCLSID in oFileObject.FileCLSIDs)
                             {
-                                String sCLSIDName = RegistryUtils.getCLSIDName(sCLSID);
+                                String sCLSIDName = ASEPs.getNamefromCLSID(sCLSID);
                                 sbHTML.Append((iCLSIDs > 0 ? "<br>" : "") + WebUtility.HtmlEncode(sCLSID) + (sCLSIDName.Length > 0 ? " (" + WebUtility.HtmlEncode(sCLSIDName) + ")" : ""));
                                 iCLSIDs++;
                             }
@@ -860,12 +860,12 @@ namespace herdProtectScan
                 // section for signer entries contained within the signature
                 try
                 {
-                    if (oFileObject.FileIssuer.Length > 0)
+                    if (oFileObject.FileSignerIssuer.Length > 0)
                     {
                         sbHTML.Append("<DIV CLASS=\"process_detection_th\">Digital Signature</DIV>");
                         sbHTML.Append("<DIV CLASS=\"row\">");
                         sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Signed By: </DIV>");
-                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileIssuer) + "</div>");
+                        sbHTML.Append("<div class=\"details\">" + WebUtility.HtmlEncode(oFileObject.FileSignerIssuer) + "</div>");
                         sbHTML.Append("</DIV>");
 
                         if (oFileObject.FileSignerAuthoriy.Length > 0)
@@ -911,7 +911,7 @@ namespace herdProtectScan
                 }
                 catch (Exception exc)
                 {
-                    Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "signer", exc);
+                    Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "signer", exc);
                 }
 
                 // start of portable executable file properties
@@ -977,12 +977,12 @@ namespace herdProtectScan
                             // section for entropy value
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Entropy: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + oPEHeader.Entropy.ToString("0.00") + "</div>");
+                            sbHTML.Append("<div class=\"details\">" + oPEHeader.FileEntropy.ToString("0.00") + "</div>");
                             sbHTML.Append("</DIV>");
 
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">Code Size: </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + (oPEHeader.Is32BitHeader ? HumanBytes(oPEHeader.OptionalHeader32.SizeOfCode) : HumanBytes(oPEHeader.OptionalHeader64.SizeOfCode)) + "</div>");
+                            sbHTML.Append("<div class=\"details\">" + (oPEHeader.Is32BitHeader ? StringUtils.FormatBytes(oPEHeader.OptionalHeader32.SizeOfCode) : StringUtils.FormatBytes(oPEHeader.OptionalHeader64.SizeOfCode)) + "</div>");
                             sbHTML.Append("</DIV>");
 
                             if (oFileObject.FileLanguage.Length > 1)
@@ -1003,7 +1003,7 @@ namespace herdProtectScan
                 }
                 catch (Exception exc)
                 {
-                    Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "peheader", exc);
+                    Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "peheader", exc);
                 }
 
                 if (sb.ToString().Length > 100)
@@ -1029,7 +1029,7 @@ namespace herdProtectScan
                         {
                             sbHTML.Append("<DIV CLASS=\"row\">");
                             sbHTML.Append("<DIV CLASS=\"process_detection_th2\">" + WebUtility.HtmlEncode(Convert.ToString(oImageSectionHeader.Section)) + ": </DIV>");
-                            sbHTML.Append("<div class=\"details\">" + HumanBytes(oImageSectionHeader.SizeOfRawData) + " on-disk, " + HumanBytes(oImageSectionHeader.VirtualSize) + " in memory</div>");
+                            sbHTML.Append("<div class=\"details\">" + StringUtils.FormatBytes(oImageSectionHeader.SizeOfRawData) + " on-disk, " + StringUtils.FormatBytes(oImageSectionHeader.VirtualSize) + " in memory</div>");
                             sbHTML.Append("</DIV>");
                         }
                     }
@@ -1071,7 +1071,7 @@ namespace herdProtectScan
                 // .NET related
                 try
                 {
-                    if (oFileObject.FileIsDotNet)
+                    if (oFileObject.FileCLRAssembly)
                     {
                         AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(resolveAssembly);
                         Assembly assembly = Assembly.LoadFrom(oFileObject.FilePath);
@@ -1128,7 +1128,7 @@ namespace herdProtectScan
                 }
                 catch (Exception exc)
                 {
-                    Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "dotnet", exc);
+                    Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "dotnet", exc);
                 }
 
                 // section for strings
@@ -1146,7 +1146,7 @@ namespace herdProtectScan
                 }
                 catch (Exception exc)
                 {
-                    Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "strings", exc);
+                    Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "strings", exc);
                 }
 
                 sbHTML.Append("</div></div>");
@@ -1167,7 +1167,7 @@ namespace herdProtectScan
             }
             catch (Exception exc)
             {
-                Program.CatchException("frmFileDetails", "LoadFileDetails", "Exception", "details", exc);
+                Manager.logError("frmFileDetails", "LoadFileDetails", "Exception", "details", exc);
             }
         }
     }

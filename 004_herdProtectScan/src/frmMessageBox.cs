@@ -23,6 +23,50 @@ namespace herdProtectScan
         private DialogResult Button3;
 
         /// <summary>
+        /// A message with the buttons of a standard message box: the last button of the set stands
+        /// rightmost (ctlButton1), and the icon is the system's.
+        /// </summary>
+        internal frmMessageBox(string text, string caption, MessageBoxButtons buttons, MessageBoxDefaultButton defaultButton, MessageBoxIcon icon)
+        {
+            InitializeComponent();
+            labelMain.Text = text;
+            Text = caption;
+            DialogResult[] results;
+            switch (buttons)
+            {
+                case MessageBoxButtons.OKCancel: results = new[] { DialogResult.OK, DialogResult.Cancel }; break;
+                case MessageBoxButtons.AbortRetryIgnore: results = new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore }; break;
+                case MessageBoxButtons.YesNoCancel: results = new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }; break;
+                case MessageBoxButtons.YesNo: results = new[] { DialogResult.Yes, DialogResult.No }; break;
+                case MessageBoxButtons.RetryCancel: results = new[] { DialogResult.Retry, DialogResult.Cancel }; break;
+                default: results = new[] { DialogResult.OK }; break;
+            }
+            ctlButton[] controls = { ctlButton1, ctlButton2, ctlButton3 };
+            DialogResult[] fields = new DialogResult[3];
+            for (int i = 0; i < controls.Length; i++)
+            {
+                controls[i].Visible = i < results.Length;
+                if (i < results.Length)
+                {
+                    fields[i] = results[results.Length - 1 - i];
+                    controls[i].Text = fields[i].ToString();
+                }
+            }
+            Button1 = fields[0];
+            Button2 = fields[1];
+            Button3 = fields[2];
+            int defaultIndex = Math.Min(results.Length - 1, defaultButton == MessageBoxDefaultButton.Button3 ? 2 : defaultButton == MessageBoxDefaultButton.Button2 ? 1 : 0);
+            AcceptButton = controls[results.Length - 1 - defaultIndex];
+            Icon systemIcon = icon == MessageBoxIcon.Hand ? SystemIcons.Error : icon == MessageBoxIcon.Question ? SystemIcons.Question
+                : icon == MessageBoxIcon.Exclamation ? SystemIcons.Warning : icon == MessageBoxIcon.Asterisk ? SystemIcons.Information : null;
+            if (systemIcon != null)
+            {
+                imgIcon.SizeMode = PictureBoxSizeMode.StretchImage;
+                imgIcon.Image = systemIcon.ToBitmap();
+            }
+        }
+
+        /// <summary>
         /// Disposes designer-owned components only when called from Dispose(), not from the
         /// finalizer.
         /// </summary>
@@ -133,17 +177,17 @@ namespace herdProtectScan
         {
             // Presses on the text, icon and bottom strip go to the shared base handler, so these
             // areas act like the form itself.
-            u3adgxsD3(sender, e);
+            panelHeader_MouseDown(sender, e);
         }
 
         private void panelBottom_MouseDown(object sender, MouseEventArgs e)
         {
-            u3adgxsD3(sender, e);
+            panelHeader_MouseDown(sender, e);
         }
 
         private void imgIcon_MouseDown(object sender, MouseEventArgs e)
         {
-            u3adgxsD3(sender, e);
+            panelHeader_MouseDown(sender, e);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using Microsoft.Win32;
 
 namespace calbeBex.Utilities
 {
@@ -47,6 +48,44 @@ namespace calbeBex.Utilities
             catch
             {
                 return false;
+            }
+        }
+    
+        private const string InternetSettingsKey = "Software\\Microsoft\\Windows\\CurrentVersion\\Internet Settings";
+
+        /// <summary>
+        /// True when the user's Internet options send web traffic through a proxy: a proxy server
+        /// or an automatic configuration script.
+        /// </summary>
+        internal static bool requiresWebProxy()
+        {
+            return RegistryUtils.GetRegistryValue(Registry.CurrentUser, InternetSettingsKey, "ProxyEnable") == "1"
+                || RegistryUtils.GetRegistryValue(Registry.CurrentUser, InternetSettingsKey, "AutoConfigURL").Length > 0;
+        }
+
+        /// <summary>
+        /// The local file of the automatic proxy configuration script, "" when it is none (or an
+        /// address on the web).
+        /// </summary>
+        internal static string getProxyFilePath()
+        {
+            Uri script;
+            string url = RegistryUtils.GetRegistryValue(Registry.CurrentUser, InternetSettingsKey, "AutoConfigURL");
+            return Uri.TryCreate(url, UriKind.Absolute, out script) && script.IsFile ? script.LocalPath : "";
+        }
+
+        /// <summary>
+        /// The DNS name of an address; the address itself when it has none.
+        /// </summary>
+        internal static string getHostName(string address)
+        {
+            try
+            {
+                return Dns.GetHostEntry(address).HostName;
+            }
+            catch
+            {
+                return address;
             }
         }
     }

@@ -415,5 +415,125 @@ namespace calbeBex.Utilities
             }
             catch { }
         }
+    
+        internal static void executeProcess(string filePath, string arguments, ProcessWindowStyle windowStyle)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(filePath, arguments) { WindowStyle = windowStyle });
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Opens the URL in the default web browser; a failure is logged and swallowed when
+        /// ignoreErrors is set, else thrown.
+        /// </summary>
+        internal static void executeProcessWebBrowser(string url, bool ignoreErrors)
+        {
+            try
+            {
+                Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+            }
+            catch (Exception ex)
+            {
+                Manager.logError("calbeBex", "ProcessesUtils", "executeProcessWebBrowser", url, ex);
+                if (!ignoreErrors)
+                {
+                    throw;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens the proxy settings of Windows' Internet options.
+        /// </summary>
+        internal static void openInternetSettingsProxy()
+        {
+            executeProcess("rundll32.exe", "inetcpl.cpl,LaunchConnectionDialog");
+        }
+
+        internal static Process getProcessByPID(int pid)
+        {
+            try
+            {
+                return Process.GetProcessById(pid);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        internal static string getProcessName(int pid)
+        {
+            using (Process p = getProcessByPID(pid))
+            {
+                return p != null ? p.ProcessName : "";
+            }
+        }
+
+        internal static bool isProcesRunning(int pid)
+        {
+            using (Process p = getProcessByPID(pid))
+            {
+                return p != null && !p.HasExited;
+            }
+        }
+
+        /// <summary>
+        /// True when the process's parent is no longer running (or was never known).
+        /// </summary>
+        internal static bool IsUnknownParentProcess(int pid)
+        {
+            int parent = getProcessParentPID(pid);
+            return parent <= 0 || !isProcesRunning(parent);
+        }
+
+        /// <summary>
+        /// True when the process runs in this program's session rather than another user's.
+        /// </summary>
+        internal static bool isProcessLocal(int pid)
+        {
+            using (Process p = getProcessByPID(pid))
+            {
+                return p != null && p.SessionId == Process.GetCurrentProcess().SessionId;
+            }
+        }
+
+        /// <summary>
+        /// The module whose image holds the thread's start address ("" when none does).
+        /// </summary>
+        internal static string getThreadModule(int threadId, Process process, ref long startAddress)
+        {
+            foreach (ProcessThread thread in process.Threads)
+            {
+                if (thread.Id == threadId)
+                {
+                    startAddress = (long)thread.StartAddress;
+                }
+            }
+            foreach (ProcessModule module in process.Modules)
+            {
+                long moduleBase = (long)module.BaseAddress;
+                if (startAddress >= moduleBase && startAddress < moduleBase + module.ModuleMemorySize)
+                {
+                    return module.FileName;
+                }
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// The processors the process may run on, as a bit mask; systemMask gets the machine's.
+        /// </summary>
+        internal static long getProcessAffinityMask(int pid, ref long systemMask)
+        {
+            systemMask = (1L << Environment.ProcessorCount) - 1;
+            using (Process p = getProcessByPID(pid))
+            {
+                return p != null ? (long)p.ProcessorAffinity : 0;
+            }
+        }
     }
 }
