@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using calbeBex;
 using herdProtectScan;
 using Xunit;
@@ -87,7 +88,8 @@ namespace Tests
             DateTime start = DateTime.Now.AddSeconds(-1);
             click(results, "lnkHeaderSave_LinkClicked");
             string saved = File.ReadAllText(Directory.GetFiles(folder).Single(f => File.GetLastWriteTime(f) >= start));
-            Assert.Contains(ScanManager.oResultsBulkScan.statFilesCount.ToString("Files Scanned: #,###,##0"), saved);
+            int files = int.Parse(text(results, "lblFilesScanned").Substring("Files: ".Length));
+            Assert.Contains(files.ToString("Files Scanned: #,###,##0"), saved);
         }
 
         [Fact]
@@ -109,6 +111,34 @@ namespace Tests
             Assert.True(waitFor(() => onUI(() => help.Visible), 5));
             click(help, "cmdHeaderClose_Click");
             Assert.False(onUI(() => help.Visible));
+        }
+    
+        [Fact]
+        public void ADetectedFileShowsAsARowThatExpandsAndCollapses()
+        {
+            waitForResults();
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".com");
+            File.WriteAllText(path, @"X5O!P%@AP[4\PZX54(P^)7CC)7}$EICAR-STANDARD-ANTIVIRUS-TEST-FILE!$H+H*");
+            FileObject detected = new FileObject(path);
+            Assert.Equal(CloudTests.Eicar, detected.SHA1);
+            detected.ScanObject = new ScanObject(detected.SHA1);
+            XmlDocument reply = new XmlDocument();
+            reply.LoadXml(Reason.StringCrypt.decryptData(APIManager.getScanResults(detected.SHA1), true));
+            detected.ScanObject.loadFromXML(reply);
+            ScanManager.resultsBulkScan results = new ScanManager.resultsBulkScan();
+            results.detectedFileObjects.Add(detected);
+
+            frmMain window = Window.Value;
+            MethodInfo showResults = typeof(frmMain).GetMethod("showResults", BindingFlags.NonPublic | BindingFlags.Instance);
+            onUI(() => showResults.Invoke(window, new object[] { results }));
+            ctlScanResults_Item row = onUI(() => window.octlScanResults.Controls.Find(detected.SHA1, true).OfType<ctlScanResults_Item>().Single());
+            click(row, "ctlScanResults_Item_MouseDown");
+            Assert.True(row.IsExpanded);
+            click(row, "cmdDetails_Click");
+            click(row, "ctlScanResults_Item_MouseDown");
+            Assert.False(row.IsExpanded);
+            File.Delete(path);
+            onUI(() => showResults.Invoke(window, new object[] { ScanManager.oResultsBulkScan }));
         }
     }
 }
