@@ -691,9 +691,7 @@ namespace calbeBex
                                     oResourceObjectTaskScheduler = (ResourceObjectTaskScheduler)ObjectUtils.deserialize(strSerializedObject, typeof(ResourceObjectTaskScheduler));
 
                                     // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-
                                     if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
-
                                     using (TaskService service = new TaskService())
                                     {
                                         Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);

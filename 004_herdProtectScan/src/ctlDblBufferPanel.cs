@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace herdProtectScan
@@ -8,27 +7,9 @@ namespace herdProtectScan
     /// </summary>
     public class ctlDblBufferPanel : Panel
     {
-        private IContainer components;
-
         public ctlDblBufferPanel()
         {
-            InitializeComponent();
-            // Set after InitializeComponent, so the designer setup cannot reset it.
             this.DoubleBuffered = true;
-        }
-
-        private void InitializeComponent()
-        {
-            components = new Container();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
     }
 }
