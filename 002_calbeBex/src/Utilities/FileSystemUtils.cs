@@ -190,7 +190,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                return Environment.OSVersion.Platform == PlatformID.Win32NT && SfcIsFileProtected(IntPtr.Zero, filePath);
+                return OSVersion.IsWindows && SfcIsFileProtected(IntPtr.Zero, filePath);
             }
             catch
             {
@@ -292,7 +292,7 @@ namespace calbeBex.Utilities
                     }
                     catch { }
                 }
-                if (File.Exists(filePath) && Environment.OSVersion.Platform == PlatformID.Win32NT)
+                if (File.Exists(filePath) && OSVersion.IsWindows)
                 {
                     try
                     {

@@ -120,7 +120,7 @@ namespace calbeBex.Utilities
 
         internal static uint GetExtendedTcpTable(byte[] table, out int size, bool order, int af, TCP_TABLE_CLASS tableClass, int reserved)
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            if (OSVersion.IsWindows)
             {
                 size = table.Length;
                 return GetExtendedTcpTableNative(table, out size, order, af, tableClass, reserved);
@@ -130,7 +130,7 @@ namespace calbeBex.Utilities
 
         internal static uint GetExtendedUdpTable(byte[] table, out int size, bool order, int af, UDP_TABLE_CLASS tableClass, int reserved)
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            if (OSVersion.IsWindows)
             {
                 size = table.Length;
                 return GetExtendedUdpTableNative(table, out size, order, af, tableClass, reserved);

@@ -13,7 +13,7 @@ namespace calbeBex.Utilities
             get { return Environment.OSVersion.Version.Major * 10 + Environment.OSVersion.Version.Minor; }
         }
 
-        private static bool IsWindows
+        internal static bool IsWindows
         {
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
         }

@@ -21,11 +21,6 @@ namespace calbeBex.Utilities
         [DllImport("libc", EntryPoint = "readlink", SetLastError = true)]
         private static extern int readlink(string path, byte[] buffer, int size);
 
-        private static bool IsWindows
-        {
-            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
-        }
-
         /// <summary>
         /// Target of a symbolic link (a /proc entry), or null.
         /// </summary>
@@ -64,7 +59,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                if (!IsWindows || !Environment.Is64BitOperatingSystem)
+                if (!OSVersion.IsWindows || !Environment.Is64BitOperatingSystem)
                 {
                     return false;
                 }
@@ -87,7 +82,7 @@ namespace calbeBex.Utilities
 
         internal static string getProcessFilePath(int pid)
         {
-            if (!IsWindows)
+            if (!OSVersion.IsWindows)
             {
                 string exe = readLink("/proc/" + pid + "/exe");
                 if (exe != null)
@@ -146,7 +141,7 @@ namespace calbeBex.Utilities
             List<string> modules = new List<string>();
             try
             {
-                if (!IsWindows)
+                if (!OSVersion.IsWindows)
                 {
                     foreach (string line in readProcFile(pid, "maps").Split('\n'))
                     {
@@ -189,7 +184,7 @@ namespace calbeBex.Utilities
             Dictionary<int, string> commandLines = new Dictionary<int, string>();
             try
             {
-                if (!IsWindows)
+                if (!OSVersion.IsWindows)
                 {
                     foreach (Process p in pid < 0 ? Process.GetProcesses() : new[] { Process.GetProcessById(pid) })
                     {
@@ -220,7 +215,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                if (!IsWindows)
+                if (!OSVersion.IsWindows)
                 {
                     string stat = readProcFile(pid, "stat");
                     return int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]);
@@ -263,7 +258,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                if (!IsWindows)
+                if (!OSVersion.IsWindows)
                 {
                     string uid = readProcFile(pid, "status").Split('\n').First(l => l.StartsWith("Uid:")).Split('\t')[1];
                     string account = File.ReadAllLines("/etc/passwd").FirstOrDefault(l => l.Split(':').Length > 2 && l.Split(':')[2] == uid);
@@ -392,7 +387,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                if (!IsWindows)
+                if (!OSVersion.IsWindows)
                 {
                     return sys_kill(pid, 19) == 0; // SIGSTOP
                 }
