@@ -15,16 +15,33 @@ namespace Tests
     /// Starts the window program as its Main does (on its own UI thread, under Xvfb) against the
     /// stand-in cloud service; the main window scans as soon as it is shown.
     /// </summary>
-    public class WindowProgramTests
+    public class WindowProgramTests : IClassFixture<WindowProgramTests.Closing>
     {
+        private static readonly Thread ui = new Thread(() => Programs.Run("herdProtectScan", new string[0])) { IsBackground = true };
+
         private static readonly Lazy<frmMain> Window = new Lazy<frmMain>(() =>
         {
-            Thread ui = new Thread(() => Programs.Run("herdProtectScan", new string[0])) { IsBackground = true };
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(waitFor(() => Program.ofrmMain != null && Program.ofrmMain.IsHandleCreated && onUI(() => Program.ofrmMain.Visible), 60));
             return Program.ofrmMain;
         });
+
+        /// <summary>
+        /// Closes the window after the last test, so that its controls are disposed on their own
+        /// thread: Mono's finalizer of an undisposed control fails when the test domain unloads.
+        /// </summary>
+        public class Closing : IDisposable
+        {
+            public void Dispose()
+            {
+                if (Window.IsValueCreated)
+                {
+                    onUI(() => { Window.Value.Close(); return 0; });
+                    ui.Join(30000);
+                }
+            }
+        }
 
         private static T onUI<T>(Func<T> action)
         {
@@ -130,7 +147,7 @@ namespace Tests
 
             frmMain window = Window.Value;
             MethodInfo showResults = typeof(frmMain).GetMethod("showResults", BindingFlags.NonPublic | BindingFlags.Instance);
-            onUI(() => showResults.Invoke(window, new object[] { results }));
+            onUI(() => { window.octlScanResults.Dispose(); return showResults.Invoke(window, new object[] { results }); });
             ctlScanResults_Item row = onUI(() => window.octlScanResults.Controls.Find(detected.SHA1, true).OfType<ctlScanResults_Item>().Single());
             click(row, "ctlScanResults_Item_MouseDown");
             Assert.True(row.IsExpanded);
@@ -138,7 +155,7 @@ namespace Tests
             click(row, "ctlScanResults_Item_MouseDown");
             Assert.False(row.IsExpanded);
             File.Delete(path);
-            onUI(() => showResults.Invoke(window, new object[] { ScanManager.oResultsBulkScan }));
+            onUI(() => { window.octlScanResults.Dispose(); return showResults.Invoke(window, new object[] { ScanManager.oResultsBulkScan }); });
         }
     }
 }
