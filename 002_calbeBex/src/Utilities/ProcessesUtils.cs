@@ -40,14 +40,7 @@ namespace calbeBex.Utilities
 
         private static string readProcFile(int pid, string name)
         {
-            try
-            {
-                return File.ReadAllText("/proc/" + pid + "/" + name);
-            }
-            catch
-            {
-                return "";
-            }
+            return FileSystemUtils.readFile("/proc/" + pid + "/" + name);
         }
 
         internal static bool IsWow64Process()

@@ -29,14 +29,7 @@ namespace calbeBex.Utilities
 
         private static string readText(string path)
         {
-            try
-            {
-                return File.ReadAllText(path).Trim();
-            }
-            catch
-            {
-                return "";
-            }
+            return FileSystemUtils.readFile(path).Trim();
         }
 
         private static string wmiValue(string wmiClass, string property)
