@@ -129,8 +129,7 @@ namespace calbeBex
             {
                 // The TaskService connection is disposed once the recursive walk finishes, so
                 // folders and tasks from it must not be used afterwards.
-                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
+                calbeBex.Utilities.OSVersion.requireWindows("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     // recursive function call
@@ -320,8 +319,7 @@ namespace calbeBex
             List<string> returnStartups = new List<string>();
             try
             {
-                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
+                calbeBex.Utilities.OSVersion.requireWindows("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     // recursive function call

@@ -184,8 +184,7 @@ namespace calbeBex
 
             try
             {
-                // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-                if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
+                OSVersion.requireWindows("Task Scheduler");
                 using (TaskService service = new TaskService())
                 {
                     Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);
@@ -690,8 +689,7 @@ namespace calbeBex
                                 {
                                     oResourceObjectTaskScheduler = (ResourceObjectTaskScheduler)ObjectUtils.deserialize(strSerializedObject, typeof(ResourceObjectTaskScheduler));
 
-                                    // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-                                    if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
+                                    OSVersion.requireWindows("Task Scheduler");
                                     using (TaskService service = new TaskService())
                                     {
                                         Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);
@@ -1419,8 +1417,7 @@ namespace calbeBex
                             {
                                 if (oResourceObjectTaskScheduler != null && oResourceObjectTaskScheduler.TaskPath.Length > 0)
                                 {
-                                    // Off Windows the scheduler is unavailable, and a half-built TaskService ends the process.
-                                    if (Environment.OSVersion.Platform != PlatformID.Win32NT) throw new NotSupportedException("Task Scheduler");
+                                    OSVersion.requireWindows("Task Scheduler");
                                     using (TaskService service = new TaskService())
                                     {
                                         Task taskToQuarantine = service.GetTask(oResourceObjectTaskScheduler.TaskPath);

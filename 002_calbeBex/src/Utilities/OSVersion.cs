@@ -18,6 +18,18 @@ namespace calbeBex.Utilities
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
         }
 
+        /// <summary>
+        /// Throws NotSupportedException off Windows, before a Windows-only service is opened: a
+        /// half-built TaskService, for one, ends the process.
+        /// </summary>
+        internal static void requireWindows(string feature)
+        {
+            if (!IsWindows)
+            {
+                throw new NotSupportedException(feature);
+            }
+        }
+
         internal static bool IsBelow(WindowsVersion version)
         {
             return Current < (int)version;
