@@ -45,8 +45,28 @@ namespace calbeBex
         internal OptionalHeader OptionalHeader32 { get; private set; }
         internal OptionalHeader OptionalHeader64 { get; private set; }
         internal IMAGE_SECTION_HEADER[] ImageSectionHeaders { get; private set; }
-        /// <summary>Shannon entropy of the file as a share of its maximum (8 bits a byte).</summary>
-        internal double FileEntropy { get; private set; }
+        /// <summary>Shannon entropy of the file as a share of its maximum (8 bits a byte), worked out when read.</summary>
+        internal double FileEntropy
+        {
+            get
+            {
+                long[] counts = new long[256];
+                foreach (byte b in data)
+                {
+                    counts[b]++;
+                }
+                double entropy = 0;
+                foreach (long count in counts)
+                {
+                    if (count > 0)
+                    {
+                        double p = (double)count / data.Length;
+                        entropy -= p * Math.Log(p, 2);
+                    }
+                }
+                return entropy / 8;
+            }
+        }
         internal byte[] EntryPointBuffer { get; private set; }
 
         internal PEHeader(string filePath, bool readEntryPoint)
@@ -124,22 +144,6 @@ namespace calbeBex
                     }
                 }
             }
-
-            long[] counts = new long[256];
-            foreach (byte b in data)
-            {
-                counts[b]++;
-            }
-            double entropy = 0;
-            foreach (long count in counts)
-            {
-                if (count > 0)
-                {
-                    double p = (double)count / data.Length;
-                    entropy -= p * Math.Log(p, 2);
-                }
-            }
-            FileEntropy = entropy / 8;
         }
     
         private long fileOffset(uint rva)
