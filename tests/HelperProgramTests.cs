@@ -52,33 +52,49 @@ namespace Tests
         }
 
         [Fact]
-        public void KillProcessEndsTheProcessAndRefusesPidZero()
+        public void KillProcessEndsTheProcessAndItsChildrenAndRefusesPidZero()
         {
-            Process target = startWithPidHolding("288");
+            int[] tree = startWithPidHolding("288");
             Assert.Equal("", run("52", "680:0"));
-            Assert.Equal("", run("kill", "680:" + target.Id));
-            Assert.False(target.HasExited);
-            Assert.Equal("True", run("52", "680:" + target.Id));
-            Assert.True(target.WaitForExit(5000));
+            Assert.Equal("", run("kill", "680:" + tree[0]));
+            Assert.True(Directory.Exists("/proc/" + tree[0]));
+            Assert.Equal("True", run("52", "680:" + tree[0]));
+            Assert.All(tree, pid => Assert.False(Directory.Exists("/proc/" + pid)));
         }
 
         /// <summary>
-        /// A process whose PID holds the given digits: the next PID is set where Linux lets root
-        /// do so, else processes are started until one fits.
+        /// A process that a shell starts and reaps, with two children of its own, whose PID holds the
+        /// given digits: the next PID is set where Linux lets root do so, else shells are started
+        /// until one fits. Returns the process, then its children.
         /// </summary>
-        private static Process startWithPidHolding(string digits)
+        private static int[] startWithPidHolding(string digits)
         {
             try { File.WriteAllText("/proc/sys/kernel/ns_last_pid", "28799"); } catch { }
-            for (int i = 0; i < 3000; i++)
+            for (int i = 0; i < 1000; i++)
             {
-                Process p = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false });
-                if (p.Id.ToString().Contains(digits))
+                Process shell = Process.Start(new ProcessStartInfo("bash", "-c 'bash -c \"sleep 60 & sleep 60\" & wait'") { UseShellExecute = false });
+                int target = childrenOf(shell.Id, 1)[0];
+                int[] tree = new[] { target }.Concat(childrenOf(target, 2)).ToArray();
+                if (target.ToString().Contains(digits))
                 {
-                    return p;
+                    return tree;
                 }
-                p.Kill();
+                foreach (int pid in Enumerable.Reverse(tree))
+                {
+                    Process.GetProcessById(pid).Kill();
+                }
             }
             throw new InvalidOperationException("no PID holding " + digits);
+        }
+
+        private static int[] childrenOf(int pid, int count)
+        {
+            int[] children = new int[0];
+            for (int i = 0; i < 500 && children.Length < count; i++, System.Threading.Thread.Sleep(10))
+            {
+                children = File.ReadAllText($"/proc/{pid}/task/{pid}/children").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            }
+            return children;
         }
     }
 }

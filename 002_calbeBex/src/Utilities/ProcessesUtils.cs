@@ -335,7 +335,8 @@ namespace calbeBex.Utilities
                 using (Process p = Process.GetProcessById(pid))
                 {
                     p.Kill();
-                    return p.WaitForExit(5000);
+                    // Mono's WaitForExit does not wait for a process it did not start.
+                    return System.Threading.SpinWait.SpinUntil(() => p.HasExited, 5000);
                 }
             }
             catch
