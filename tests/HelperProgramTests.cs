@@ -64,14 +64,19 @@ namespace Tests
 
         /// <summary>
         /// A process that a shell starts and reaps, with two children of its own, whose PID holds the
-        /// given digits: the next PID is set where Linux lets root do so, else shells are started
-        /// until one fits. Returns the process, then its children.
+        /// given digits: the next PID is set where Linux lets root do so, else PIDs are used up one at
+        /// a time until the shell's child takes one that fits. Returns the process, then its children.
         /// </summary>
         private static int[] startWithPidHolding(string digits)
         {
             try { File.WriteAllText("/proc/sys/kernel/ns_last_pid", "28799"); } catch { }
-            for (int i = 0; i < 1000; i++)
+            for (int i = 0; i < 3000; i++)
             {
+                if (!(int.Parse(File.ReadAllText("/proc/sys/kernel/ns_last_pid")) + 2).ToString().Contains(digits))
+                {
+                    Process.Start(new ProcessStartInfo("true") { UseShellExecute = false }).WaitForExit();
+                    continue;
+                }
                 Process shell = Process.Start(new ProcessStartInfo("bash", "-c 'bash -c \"sleep 60 & sleep 60\" & wait'") { UseShellExecute = false });
                 int target = childrenOf(shell.Id, 1)[0];
                 int[] tree = new[] { target }.Concat(childrenOf(target, 2)).ToArray();
@@ -79,7 +84,7 @@ namespace Tests
                 {
                     return tree;
                 }
-                foreach (int pid in Enumerable.Reverse(tree))
+                foreach (int pid in tree)
                 {
                     Process.GetProcessById(pid).Kill();
                 }
