@@ -346,7 +346,8 @@ namespace calbeBex.Utilities
         }
 
         /// <summary>
-        /// Ends the process and the processes it started.
+        /// Ends the process, then the processes it started: a parent that quits once a child ends
+        /// would otherwise be gone before its own kill.
         /// </summary>
         internal static bool killProcessAggresive(int pid)
         {
@@ -354,11 +355,13 @@ namespace calbeBex.Utilities
             {
                 return false;
             }
-            foreach (int child in getProcessChildPIDs(pid))
+            List<int> children = getProcessChildPIDs(pid);
+            bool killed = killProcess(pid);
+            foreach (int child in children)
             {
                 killProcessAggresive(child);
             }
-            return killProcess(pid);
+            return killed;
         }
 
         internal static bool killProcessByFilePath(string filePath)
