@@ -495,13 +495,14 @@ namespace calbeBex
                         if (keyName != null)
                         {
                             // ProviderKeyName is used as the HKCR key and InvokeProgID as the verb
-                            // under it. When ProviderKeyName is empty, InvokeVerb is used as the
-                            // key in its place.
+                            // under it. When ProviderKeyName is empty, InvokeProgID is used as the
+                            // key in its place and InvokeVerb as the verb.
                             string strParentKeyName = Utilities.RegistryUtils.GetRegistryValue(rootKey, subKey + "\\" + keyName, "ProviderKeyName");
                             string strProviderKeyName = Utilities.RegistryUtils.GetRegistryValue(rootKey, subKey + "\\" + keyName, "InvokeProgID");
                             if (strParentKeyName.Length == 0)
                             {
-                                strParentKeyName = Utilities.RegistryUtils.GetRegistryValue(rootKey, subKey + "\\" + keyName, "InvokeVerb");
+                                strParentKeyName = strProviderKeyName;
+                                strProviderKeyName = Utilities.RegistryUtils.GetRegistryValue(rootKey, subKey + "\\" + keyName, "InvokeVerb");
                             }
                             if (strParentKeyName.Length > 0)
                             {
