@@ -474,9 +474,8 @@ namespace calbeBex {
         RegKeyPaths.Add(new KeyValuePair<RegistryKey, string>(
           Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\PolicyManager\default\Browser\AllowExtensionInstallationBlacklist\value"));
         RegKeyPaths.Add(new KeyValuePair<RegistryKey, string>(
-        Microsoft.Win32.Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\PolicyManager\default\Browser\AllowExtensionInstallationBlacklist\value"));
-        // Each key and path pair is scanned in turn, so one pair listed twice yields its entries
-        // twice.
+        Microsoft.Win32.Registry.CurrentUser, @"SOFTWARE\Microsoft\Windows\CurrentVersion\PolicyManager\default\Browser\AllowExtensionInstallationBlacklist\value"));
+        // Each key and path pair is scanned in turn.
         foreach (var item in RegKeyPaths) {
           RegistryKey RKKeyPath = item.Key;
           string sKeyPath = item.Value;
