@@ -106,7 +106,7 @@ namespace calbeBex
                         // file name with a .dll extension. The JSON in this file stores each
                         // backslash doubled, which is why the pattern has four backslashes for one
                         // literal pair.
-                        MatchCollection regexMatch = Regex.Matches(localStateFile, @"""(?<name>[^ ]*?\\\\\w*\.dll)""", RegexOptions.IgnoreCase);
+                        MatchCollection regexMatch = Regex.Matches(localStateFile, @"""(?<name>[^ ""]*?\\\\\w*\.dll)""", RegexOptions.IgnoreCase);
                         if (regexMatch != null)
                         {
                             foreach (Match m in regexMatch)
