@@ -436,13 +436,12 @@ namespace calbeBex
                 // scanned. The Exists check avoids an exception for the ordinary case of an absent
                 // folder.
                 try { if (Directory.Exists("C:\\ProgramData\\Microsoft\\Windows\\Start Menu\\Programs\\Startup")) foreach (string path in Directory.GetFiles("C:\\ProgramData\\Microsoft\\Windows\\Start Menu\\Programs\\Startup")) shortcutFilePaths.Add(path); } catch { }
-                // The path is passed to Directory.Exists and GetFiles exactly as written. These
-                // calls do not expand environment-style placeholders such as %UserProfile%
-                // themselves.
-                try { if (Directory.Exists("%UserProfile%\\Microsoft\\Windows\\Start Menu\\Programs")) foreach (string path in Directory.GetFiles("%UserProfile%\\Microsoft\\Windows\\Start Menu\\Programs")) shortcutFilePaths.Add(path); } catch { }
-                // This path also contains a %UserName% placeholder, which is passed through as
-                // literal text in the same way.
-                try { if (Directory.Exists("C:\\Users\\%UserName%\\Appdata\\Roaming\\Microsoft\\Windows\\Start Menu")) foreach (string path in Directory.GetFiles("C:\\Users\\%UserName%\\Appdata\\Roaming\\Microsoft\\Windows\\Start Menu")) shortcutFilePaths.Add(path); } catch { }
+                // The current user's folder is resolved through Environment.GetFolderPath, because
+                // Directory.Exists and GetFiles do not expand environment-style placeholders such
+                // as %UserProfile% themselves.
+                try { if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Programs))) foreach (string path in Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Programs))) shortcutFilePaths.Add(path); } catch { }
+                // The current user's roaming start-menu folder is resolved in the same way.
+                try { if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.StartMenu))) foreach (string path in Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.StartMenu))) shortcutFilePaths.Add(path); } catch { }
                 // This scans the Default profile, which is the template used when new user
                 // profiles are created. Shortcuts placed here can reach future users as well.
                 try { if (Directory.Exists("C:\\Users\\Default\\AppData\\Roaming\\Microsoft\\Windows\\Start Menu")) foreach (string path in Directory.GetFiles("C:\\Users\\Default\\AppData\\Roaming\\Microsoft\\Windows\\Start Menu")) shortcutFilePaths.Add(path); } catch { }
