@@ -138,7 +138,8 @@ namespace calbeBex
             }
             catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115470), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115508), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115522), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115576), ex); }
 
-            return filePathsToRemove;
+            startMenuShortcutPaths.RemoveAll(filePathsToRemove.Contains);
+            return startMenuShortcutPaths;
         }
 
         /// <summary>
@@ -156,9 +157,9 @@ namespace calbeBex
             {
                 // Read all folder paths in the folder associated with the current user's "Start menu" directory
                 string currentUserSpecialFilder = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
-                foreach (string filePath in Directory.GetFiles(currentUserSpecialFilder))
+                foreach (string folderPath in Directory.GetDirectories(currentUserSpecialFilder, "*", SearchOption.AllDirectories))
                 {
-                    startMenuFolderPaths.Add(filePath);
+                    startMenuFolderPaths.Add(folderPath);
                 }
 
                 // Read all folder paths in the folder associated with the all users's "Start menu" directory
@@ -428,7 +429,7 @@ namespace calbeBex
                     paths.Add(commonStartupFolder);
 
                 string commonStartMenuFolder = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
-                if (!paths.Contains(commonStartupFolder))
+                if (!paths.Contains(commonStartMenuFolder))
                     paths.Add(commonStartMenuFolder);
 
                 string userLocalAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117162));
@@ -462,7 +463,7 @@ namespace calbeBex
                                     // the recorded path differ.
                                     filename = FileSystemUtils.resolveLNKPath(file, false);
                                     bResourceObject = true;
-                                    if (InvalidResourceObjectFilePaths != null && !File.Exists(file))
+                                    if (InvalidResourceObjectFilePaths != null && !File.Exists(filename))
                                         InvalidResourceObjectFilePaths.Add(new ResourceObjectFilePath(file));
                                 }
                                 else
@@ -567,7 +568,7 @@ namespace calbeBex
                                     // the recorded path differ.
                                     filename = FileSystemUtils.resolveLNKPath(file, false);
                                     bResourceObject = true;
-                                    if (InvalidResourceObjectFilePaths != null && !File.Exists(file))
+                                    if (InvalidResourceObjectFilePaths != null && !File.Exists(filename))
                                         InvalidResourceObjectFilePaths.Add(new ResourceObjectFilePath(file));
                                 }
                                 else
