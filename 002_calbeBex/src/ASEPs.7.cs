@@ -222,10 +222,10 @@ namespace calbeBex
                             {
                                 if (InvalidResourceObjectRegistryValues != null)
                                 {
-                                    // The invalid entry is built from a fixed LocalMachine key
-                                    // rather than from regRoot and regKey. It therefore names the
-                                    // same location for both roots in lstKeys.
-                                    InvalidResourceObjectRegistryValues.Add(new ResourceObjectRegistryValue(Registry.LocalMachine, ParseER(@"XXgezak7DC1rpgdL73c5xZDr.GCy1v.tSCIKNN_0Iqdv5E.XUlT.ExPkrNhG82k"), subValueName, RegistryUtils.GetRegistryValue(Registry.LocalMachine, ParseER(@"X7fi_5DC9NiOBb.MK_1NyWjyp5OnNBSnUb.ldxXLno5EZkUwlcvEF6qrr.KjxBhJ_0ar23KOVIPMMaVnoBbU"), subValueName)));
+                                    // The invalid entry is built from regRoot and regKey, so it
+                                    // names the location that was scanned for each root in
+                                    // lstKeys.
+                                    InvalidResourceObjectRegistryValues.Add(new ResourceObjectRegistryValue(regRoot, regKey, subValueName, RegistryUtils.GetRegistryValue(regRoot, regKey, subValueName)));
 
                                 }
                             }
