@@ -96,7 +96,7 @@ namespace calbeBex
                                         // name and the lower-cased FilePath. If the entry is
                                         // found, QuarantineGUID receives its identifier through
                                         // the out field.
-                                        if (Quarantine.isQuarantinedASEP("calbeBex::ASEPs::getIEPluginExtensions", newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(newASEPObject.ASEP, newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
@@ -213,7 +213,7 @@ namespace calbeBex
 
                                         // No disabled check is made here, so State changes only if
                                         // the file is quarantined.
-                                        if (Quarantine.isQuarantinedASEP("ASEPs::getIEPlugins", newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(newASEPObject.ASEP, newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
@@ -558,7 +558,7 @@ namespace calbeBex
                                             newASEPObject.State = ASEPObject.States.Disabled;
                                         }
 
-                                        if (Quarantine.isQuarantinedASEP("ASEPs::getIEURLSearchHooks", newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(newASEPObject.ASEP, newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
@@ -662,7 +662,7 @@ namespace calbeBex
 
                                         // No disabled check applies to shell hooks. State changes
                                         // only when the file is quarantined.
-                                        if (Quarantine.isQuarantinedASEP("ASEPs::getShellExecuteHooks", newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(newASEPObject.ASEP, newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
