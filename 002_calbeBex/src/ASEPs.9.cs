@@ -637,10 +637,8 @@ namespace calbeBex
                                         newASEPObject.ASEP = StringTable.eNADsmHma(132852);
                                         newASEPObject.FilePath = filePath.ToLower();
                                         newASEPObject.DisplayName = subKeyValueName;
-                                        // This second read uses a different path prefix from the
-                                        // read above, so CLSID may differ from the value that
-                                        // located the file.
-                                        newASEPObject.CLSID = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132908) + subKeyValueName, StringTable.eNADsmHma(132970));
+                                        // CLSID is the value read above that located the file.
+                                        newASEPObject.CLSID = subKeyValue;
                                         newASEPObject.CLSIDName = getNamefromCLSID(newASEPObject.CLSID);
                                         newASEPObject.Data1 = "";
                                         newASEPObject.Data2 = "";
