@@ -86,6 +86,7 @@ namespace Tests
             Assert.Equal("3", file.FileSize);
             Assert.Null(file.FilePEHeader);
             File.Delete(path);
+            Assert.NotNull(new FileObject(path).getFileObjectXML(false).SelectSingleNode("/File/OffenderPID"));
 
             FileObject engine = new FileObject(typeof(Manager).Assembly.Location);
             Assert.NotNull(engine.FilePEHeader);

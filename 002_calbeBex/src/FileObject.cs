@@ -373,6 +373,7 @@ namespace calbeBex
             _SHA256 = "";
             _CTPHash = "";
             SHA512 = "";
+            FileName = "";
             FileVersion = "";
             FileProductVersion = "";
             FilePublisher = "";
