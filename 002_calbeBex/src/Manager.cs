@@ -170,7 +170,7 @@ namespace calbeBex
                 }
                 if (blReset)
                 {
-                    UUID = RegistryUtils.GetRegistryValue(Registry.CurrentUser, @"SYSTEM\CurrentControlSet\Control\SystemInformation", "ComputerHardwareId");
+                    UUID = RegistryUtils.GetRegistryValue(Registry.LocalMachine, @"SYSTEM\CurrentControlSet\Control\SystemInformation", "ComputerHardwareId");
                     UUID = UUID.Replace("{", "").Replace("}", "");
                     // An all-zero hardware id does not tell machines apart, so a random GUID with
                     // hyphens stripped is used instead (32 hex characters).
