@@ -546,8 +546,13 @@ namespace calbeBex
             }
 
             // This re-arms the timer after the pass. If stop() ran during the pass,
-            // threadProcessTimer is null here, and this line throws instead of restarting.
-            threadProcessTimer.Change(threadProcessTimerPeriod, threadProcessTimerPeriod);
+            // threadProcessTimer is null or disposed here, and the timer is left stopped.
+            System.Threading.Timer timerRearm = threadProcessTimer;
+            if (timerRearm != null)
+            {
+                try { timerRearm.Change(threadProcessTimerPeriod, threadProcessTimerPeriod); }
+                catch (ObjectDisposedException) { }
+            }
             ProcessManager.LastUpdate = DateTime.Now;
             // UpdateCount becomes nonzero only after the first full pass. This is why the load
             // events fire on that pass only and the started and exited events fire only from the
