@@ -72,7 +72,19 @@ namespace Tests
             Quarantine.restoreQuarantine(guid);
             Assert.Equal(content, File.ReadAllBytes(path));
             Assert.DoesNotContain(guid, Quarantine.getQuarnatinedGUIDs());
+
+            string log;
+            bool rebootRequired;
+            string removed = Quarantine.quarantineFileObject(new FileObject(path), false, out log, out rebootRequired);
+            Assert.False(File.Exists(path));
+            Quarantine.restoreQuarantine(removed);
+            Assert.Equal(content, File.ReadAllBytes(path));
             File.Delete(path);
+
+            string catalogue = Quarantine.QuarantineFilePath();
+            File.WriteAllText(catalogue, "<Quarantine><Items><Item GUID=\"" + guid + "\">");
+            Quarantine.getQuarnatinedGUIDs();
+            Assert.Contains(Directory.GetFiles(Path.GetDirectoryName(catalogue), "quarantine.xml.*.bak"), f => File.ReadAllText(f).Contains(guid));
         }
 
         [Fact]

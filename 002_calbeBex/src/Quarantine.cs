@@ -59,8 +59,8 @@ namespace calbeBex
             try
             {
                 // A missing file and an unreadable file are handled alike: both are replaced by an
-                // empty catalogue. A corrupt quarantine.xml therefore loses every recorded item
-                // the first time it is loaded.
+                // empty catalogue. A corrupt quarantine.xml is first copied aside, so its recorded
+                // items are kept in that copy.
                 bool blnCreateDoc = false;
                 string strQuarantineFilePath = QuarantineFilePath();
                 if (!File.Exists(strQuarantineFilePath))
@@ -70,7 +70,11 @@ namespace calbeBex
                 else
                 {
                     try { xDoc.Load(strQuarantineFilePath); }
-                    catch { blnCreateDoc = true; }
+                    catch
+                    {
+                        File.Copy(strQuarantineFilePath, strQuarantineFilePath + "." + DateTime.Now.Ticks.ToString() + ".bak", false);
+                        blnCreateDoc = true;
+                    }
                 }
 
                 if (blnCreateDoc)
@@ -115,8 +119,8 @@ namespace calbeBex
                 //Find QuarantineEntry with GUID
                 XmlNode nodeEntry = null;
                 // The GUID is concatenated into the XPath as is, so a GUID containing a single
-                // quote changes the expression. Any exception here is swallowed by the outer
-                // catch, and then nothing is recorded.
+                // quote changes the expression. Any exception here is passed on to the caller by
+                // the outer catch, and then nothing is recorded.
                 nodeEntry = xDoc.SelectSingleNode("/Quarantine/Items/Item[@GUID='" + GUID + "']");
 
                 //If No item, create it
@@ -160,7 +164,7 @@ namespace calbeBex
                 OptionalData = OptionalData.Replace(@" xmlns=""http://schemas.microsoft.com/Win32/2013/Tasks""", @"");
                 OptionalData = OptionalData.Replace(@" xmlns=""http://schemas.microsoft.com/Win32/2004/02/Mozila""", @"");
                 // Setting InnerXml parses OptionalData as a fragment. Malformed XML throws, and
-                // the catch drops the whole entry without saving.
+                // the whole entry is dropped without saving.
                 nodeItemEntry.InnerXml = OptionalData;
                 nodeEntry.AppendChild(nodeItemEntry);
 
@@ -171,6 +175,7 @@ namespace calbeBex
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -619,6 +624,8 @@ namespace calbeBex
                 XmlNode nodeQuarantineItem = xmlQuarantine.SelectSingleNode("/Quarantine/Items/Item[@GUID='" + GUID + "']");
                 if (nodeQuarantineItem != null)
                 {
+                    String strItemASEP = nodeQuarantineItem.Attributes["ASEP"] != null ? nodeQuarantineItem.Attributes["ASEP"].InnerText : "";
+
                     /////Restore Entries
                     XmlNodeList nodeList = nodeQuarantineItem.SelectNodes("Entry");
                     if (nodeList != null)
@@ -723,10 +730,18 @@ namespace calbeBex
                                     // removed below.
                                     if (File.Exists(oResourceObjectFilePath.QuarantineFilePath))
                                     {
-                                        // File.Copy without overwrite throws if a file already
-                                        // exists at the original path. The catch then keeps this
-                                        // Entry, and the stored copy is not deleted.
-                                        System.IO.File.Copy(oResourceObjectFilePath.QuarantineFilePath, oResourceObjectFilePath.FilePath);
+                                        // The copy back, made without overwrite, throws if a file
+                                        // already exists at the original path. The catch then keeps
+                                        // this Entry, and the stored copy is not deleted.
+                                        if (strItemASEP == "ASEP_FILE")
+                                        {
+                                            byte[] storedBytes = System.IO.File.ReadAllBytes(oResourceObjectFilePath.QuarantineFilePath);
+                                            Array.Reverse(storedBytes);
+                                            using (FileStream fsRestored = new FileStream(oResourceObjectFilePath.FilePath, FileMode.CreateNew))
+                                                fsRestored.Write(storedBytes, 0, storedBytes.Length);
+                                        }
+                                        else
+                                            System.IO.File.Copy(oResourceObjectFilePath.QuarantineFilePath, oResourceObjectFilePath.FilePath);
                                         System.IO.File.Delete(oResourceObjectFilePath.QuarantineFilePath);
                                     }
                                 }
@@ -966,13 +981,13 @@ namespace calbeBex
                 if (DirectoryPathToLower == Environment.GetFolderPath(Environment.SpecialFolder.StartMenu).ToLower()) return false;
                 if (DirectoryPathToLower == Environment.GetFolderPath(Environment.SpecialFolder.Startup).ToLower()) return false;
                 if (DirectoryPathToLower == Environment.GetFolderPath(Environment.SpecialFolder.Templates).ToLower()) return false;
-                // These compare against the Windows folder path joined directly with the name,
-                // with no separator in between, so they only match a path of exactly that form.
-                if (DirectoryPathToLower == WindowsRootPath + "Program Files".ToLower()) return false;
-                if (DirectoryPathToLower == WindowsRootPath + "ProgramData".ToLower()) return false;
-                if (DirectoryPathToLower == WindowsRootPath + "Program Files (x86)".ToLower()) return false;
-                if (DirectoryPathToLower == WindowsRootPath + "Users".ToLower()) return false;
-                if (DirectoryPathToLower == WindowsRootPath + "Windows".ToLower()) return false;
+                // These compare against the root of the Windows drive joined with the name, so
+                // they only match that folder exactly.
+                if (DirectoryPathToLower == Path.GetPathRoot(WindowsRootPath) + "Program Files".ToLower()) return false;
+                if (DirectoryPathToLower == Path.GetPathRoot(WindowsRootPath) + "ProgramData".ToLower()) return false;
+                if (DirectoryPathToLower == Path.GetPathRoot(WindowsRootPath) + "Program Files (x86)".ToLower()) return false;
+                if (DirectoryPathToLower == Path.GetPathRoot(WindowsRootPath) + "Users".ToLower()) return false;
+                if (DirectoryPathToLower == Path.GetPathRoot(WindowsRootPath) + "Windows".ToLower()) return false;
                 if (DirectoryPathToLower == Environment.GetFolderPath(Environment.SpecialFolder.System).ToLower() + "\\spool\\printers") return false;
                 // These drive paths are fixed to drive C, and the comparison is exact, so
                 // subfolders of them are allowed.
@@ -1428,10 +1443,9 @@ namespace calbeBex
                                             taskToQuarantine.RegisterChanges();
                                             sbLog.AppendLine(oASEPObject.ASEP + " - " + oASEPObject.DisplayName + " task disabled: " + oResourceObjectTaskScheduler.TaskPath + " [" + oResourceObjectTaskScheduler.TaskName + "]");
 
-                                            // The task is deleted by name from the root folder, so
-                                            // a task in a subfolder may not be the one removed.
+                                            // The task is deleted by name from its own folder.
                                             // These tasks are never catalogued.
-                                            service.RootFolder.DeleteTask(taskToQuarantine.Name);
+                                            taskToQuarantine.Folder.DeleteTask(taskToQuarantine.Name);
                                             sbLog.AppendLine(oASEPObject.ASEP + " - " + oASEPObject.DisplayName + " task deleted: " + oResourceObjectTaskScheduler.TaskPath + " [" + oResourceObjectTaskScheduler.TaskName + "]");
 
                                             taskToQuarantine.Dispose();
