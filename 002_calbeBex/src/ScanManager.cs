@@ -88,6 +88,7 @@ namespace calbeBex {
         /// scans.
         /// </summary>
         internal static Dictionary<string, ScanResultStatuses> ScanResults = new Dictionary<string, ScanResultStatuses>();
+        private static readonly Object locker_ScanResults = new Object();
 
         internal static bool IsRunning = false;
 
@@ -336,8 +337,8 @@ namespace calbeBex {
                                             Data = APIManager.getScanResults(SHA1);
                                             if(Data.Length > 10) {
                                                 Data = StringCrypt.decryptData(Data, true);
-                                                oXmlDocument = new XmlDocument();
-                                                if(oXmlDocument.DocumentElement != null) {
+                                                if(Data.Length > 10) {
+                                                    oXmlDocument = new XmlDocument();
                                                     oXmlDocument.LoadXml(Data);
                                                     results_node = oXmlDocument.SelectSingleNode("response/object[@jSHA1='" + SHA1.ToLower() + "']");
                                                     if(results_node != null) {
@@ -382,12 +383,14 @@ namespace calbeBex {
                                 }
                             }
 
-                            // ScanResults is updated without a lock. It is written from the worker
+                            // ScanResults is updated under a lock. It is written from the worker
                             // thread and from bulk scans.
-                            if(ScanResults.ContainsKey(SHA1)) {
-                                ScanResults[SHA1] = oScanResultStatus;
-                            } else {
-                                ScanResults.Add(SHA1, oScanResultStatus);
+                            lock(locker_ScanResults) {
+                                if(ScanResults.ContainsKey(SHA1)) {
+                                    ScanResults[SHA1] = oScanResultStatus;
+                                } else {
+                                    ScanResults.Add(SHA1, oScanResultStatus);
+                                }
                             }
 
                             // The ScanObject is filled from the whole response document after the
@@ -1610,10 +1613,12 @@ namespace calbeBex {
                                                     }
                                                 }
 
-                                                if(ScanResults.ContainsKey(objthis.SHA1)) {
-                                                    ScanResults[objthis.SHA1] = oScanResultStatus;
-                                                } else {
-                                                    ScanResults.Add(objthis.SHA1, oScanResultStatus);
+                                                lock(locker_ScanResults) {
+                                                    if(ScanResults.ContainsKey(objthis.SHA1)) {
+                                                        ScanResults[objthis.SHA1] = oScanResultStatus;
+                                                    } else {
+                                                        ScanResults.Add(objthis.SHA1, oScanResultStatus);
+                                                    }
                                                 }
 
                                                 // The hash is also remembered for 30 minutes, so the
@@ -1933,8 +1938,8 @@ namespace calbeBex {
         /// <summary>
         /// Dispatches queued detections on the thread pool. Malware is quarantined and reported, or
         /// the user is asked if quarantine returned no id; any other determination always asks.
-        /// Each pass dispatches every non-null entry, including ones already marked as displayed,
-        /// and the loop ends once none is undisplayed.
+        /// Each pass dispatches every non-null entry not yet marked as displayed, and the loop
+        /// ends once none is undisplayed.
         /// </summary>
         internal static void handleMalwareDetection() {
             try {
@@ -1945,33 +1950,33 @@ namespace calbeBex {
 
                     do {
                         for(int i = 0; i < MalwareDetectionQueue.Count; i++) {
-                            if(MalwareDetectionQueue[i] != null) {
+                            if(MalwareDetectionQueue[i] != null && !MalwareDetectionQueue[i].IsDisplayed) {
 
                                 lock(locker_MalwareDetectionQueue) {
 
                                     MalwareDetectionQueue[i].IsDisplayed = true;
 
-                                    // Copied so each callback keeps its own index instead of the
-                                    // loop variable's final value.
-                                    int index = i;
+                                    // Copied so each callback keeps its own detection even if the
+                                    // list changes before it runs.
+                                    MalwareDetection detection = MalwareDetectionQueue[i];
                                     System.Threading.ThreadPool.QueueUserWorkItem(new WaitCallback((a) => {
-                                        if(MalwareDetectionQueue[index].oFileObject.ScanObject.ScanDetermination == ScanObject.ScanDeterminations.Malware) {
+                                        if(detection.oFileObject.ScanObject.ScanDetermination == ScanObject.ScanDeterminations.Malware) {
                                             String error;
                                             bool requiresAdmin = false;
-                                            String QuarantineGUID = Quarantine.quarantineFileObject(MalwareDetectionQueue[index].oFileObject, false, out error, out requiresAdmin);
-                                            MalwareDetectionQueue[index].QuarantineGUID = QuarantineGUID;
+                                            String QuarantineGUID = Quarantine.quarantineFileObject(detection.oFileObject, false, out error, out requiresAdmin);
+                                            detection.QuarantineGUID = QuarantineGUID;
                                             // An empty quarantine id means quarantine failed, so
                                             // the user is asked instead.
                                             if(QuarantineGUID.Length > 0) {
                                                 if(ScanManager.MalwareDetectionEvent != null)
-                                                    ScanManager.MalwareDetectionEvent(MalwareDetectionQueue[index]);
+                                                    ScanManager.MalwareDetectionEvent(detection);
                                             } else {
                                                 if(ScanManager.MalwareDetectionAskEvent != null)
-                                                    ScanManager.MalwareDetectionAskEvent(MalwareDetectionQueue[index]);
+                                                    ScanManager.MalwareDetectionAskEvent(detection);
                                             }
                                         }else {
                                             if(ScanManager.MalwareDetectionAskEvent != null)
-                                                ScanManager.MalwareDetectionAskEvent(MalwareDetectionQueue[index]);
+                                                ScanManager.MalwareDetectionAskEvent(detection);
                                         }
                                     })
                                     );
