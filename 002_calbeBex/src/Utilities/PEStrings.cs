@@ -91,10 +91,8 @@ internal sealed class PEStrings
                                         {
                                             if (!strings.Contains(s))
                                             {
-                                                // The filter here tests the whole run str, not the
-                                                // combination s, so every combination of a kept run
-                                                // passes whenever the run itself did.
-                                                if (!excludeCommon || (excludeCommon && !isCommonString(str)))
+                                                // The filter here tests each combination s on its own.
+                                                if (!excludeCommon || (excludeCommon && !isCommonString(s)))
                                                     strings.Add(s);
                                             }
                                         }
