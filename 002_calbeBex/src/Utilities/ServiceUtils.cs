@@ -308,9 +308,15 @@ namespace calbeBex.Utilities
 				serviceController.Stop();
 				// WaitTime is in seconds; 20 is used by both shorter overloads.
 				TimeSpan timeout = new TimeSpan(0, 0, WaitTime);
-				// Waits only until StopPending, so success can be reported before the service has
-				// fully stopped.
-				serviceController.WaitForStatus(ServiceControllerStatus.StopPending, timeout);
+				// Waits until Stopped; a service still stopping when the wait ends counts as
+				// success.
+				try
+				{
+					serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeout);
+				}
+				catch (System.ServiceProcess.TimeoutException)
+				{
+				}
 				if (serviceController.Status == ServiceControllerStatus.Stopped || serviceController.Status == ServiceControllerStatus.StopPending)
 				{
 					flag = true;
@@ -355,8 +361,14 @@ namespace calbeBex.Utilities
 				ServiceController serviceController = new ServiceController(ServiceName);
 				serviceController.Start();
 				TimeSpan timeout = new TimeSpan(0, 0, 20);
-				// Waits for StartPending only; a service that is still starting counts as success.
-				serviceController.WaitForStatus(ServiceControllerStatus.StartPending, timeout);
+				// Waits for Running; a service that is still starting counts as success.
+				try
+				{
+					serviceController.WaitForStatus(ServiceControllerStatus.Running, timeout);
+				}
+				catch (System.ServiceProcess.TimeoutException)
+				{
+				}
 				if (serviceController.Status == ServiceControllerStatus.Running || serviceController.Status == ServiceControllerStatus.StartPending)
 				{
 					flag = true;
@@ -379,7 +391,13 @@ namespace calbeBex.Utilities
 				serviceController.Pause();
 				TimeSpan timeout = new TimeSpan(0, 0, 20);
 				// Success includes a pause still pending.
-				serviceController.WaitForStatus(ServiceControllerStatus.PausePending, timeout);
+				try
+				{
+					serviceController.WaitForStatus(ServiceControllerStatus.Paused, timeout);
+				}
+				catch (System.ServiceProcess.TimeoutException)
+				{
+				}
 				if (serviceController.Status == ServiceControllerStatus.Paused || serviceController.Status == ServiceControllerStatus.PausePending)
 				{
 					flag = true;
@@ -520,7 +538,7 @@ namespace calbeBex.Utilities
 			try
 			{
 				// The service name is escaped before being placed in the quoted WQL literal.
-				ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_Service", "SELECT * FROM Win32_Service WHERE Name='" + escapeWqlString(ServiceName) + "'");
+				ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("root\\cimv2", "SELECT * FROM Win32_Service WHERE Name='" + escapeWqlString(ServiceName) + "'");
 				managementObjectSearcher.Options.Timeout = new TimeSpan(0, 0, 10);
 				ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get();
 				// Only the first returned object is inspected; an unrecognised StartMode string
