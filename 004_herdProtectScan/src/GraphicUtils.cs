@@ -185,7 +185,8 @@ namespace herdProtectScan
             {
                 // Convert Base64 String to byte[]
                 byte[] imageBytes = Convert.FromBase64String(base64String);
-                using (MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length))
+                // The stream stays open because the Image reads from it for its whole lifetime.
+                MemoryStream ms = new MemoryStream(imageBytes, 0, imageBytes.Length);
                 {
 
                     // Convert byte[] to Image
@@ -247,10 +248,11 @@ namespace herdProtectScan
                         break;
                 }
 
+                Bitmap alphaBitmap = isAlpha ? new Bitmap(dstBitmap) : null;
                 bmp.UnlockBits(bmpData);
 
                 if (isAlpha)
-                    return new Bitmap(dstBitmap);
+                    return alphaBitmap;
                 else
                     return new Bitmap(icon.ToBitmap());
             }
