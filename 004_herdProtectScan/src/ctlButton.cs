@@ -429,12 +429,12 @@ namespace herdProtectScan
         }
 
         /// <summary>
-        /// A mnemonic raises Click directly. This skips both the Pressed check and the CanSelect
-        /// check in PerformClick.
+        /// A mnemonic raises Click directly. This skips the Pressed check, but is handled only
+        /// while the button can be selected.
         /// </summary>
         protected override bool ProcessMnemonic(char charCode)
         {
-            if (Control.IsMnemonic(charCode, this.Text))
+            if (CanSelect && Control.IsMnemonic(charCode, this.Text))
             {
                 base.OnClick(EventArgs.Empty);
                 return true;
