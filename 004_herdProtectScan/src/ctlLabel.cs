@@ -187,6 +187,7 @@ namespace herdProtectScan
             try
             {
                 // A Graphics from CreateGraphics belongs to this method and is disposed below.
+                Boolean ownsGraphics = (gObj == null);
                 if (gObj == null)
                     gObj = this.CreateGraphics();
                 gObj.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -202,8 +203,9 @@ namespace herdProtectScan
 
                 gObj.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), 0, 0);
 
-                // This also disposes the Graphics supplied by PaintEventArgs in OnPaint.
-                gObj.Dispose();
+                // The Graphics supplied by PaintEventArgs in OnPaint is left to the framework.
+                if (ownsGraphics)
+                    gObj.Dispose();
             }
             catch
             {
