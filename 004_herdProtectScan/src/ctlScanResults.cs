@@ -612,8 +612,8 @@ namespace herdProtectScan
                 //Ensure the local result view directory is there
                 string sDir = System.IO.Path.Combine(Manager.CurrentDirectory, "ResultsViews");
                 // The date parts are not zero-padded. For example, month 1 day 11 and month 11 day
-                // 1 produce the same digits. The name has no extension.
-                string sFilename = "Herdprotect_Scan_Results_" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour + DateTime.Now.Minute; 
+                // 1 produce the same digits. The name ends in a text extension.
+                string sFilename = "Herdprotect_Scan_Results_" + DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour + DateTime.Now.Minute + ".txt"; 
 
                 // Creates the ResultsViews folder on first use so the write below has a target.
                 if (!System.IO.Directory.Exists(sDir))
