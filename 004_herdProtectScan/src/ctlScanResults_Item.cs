@@ -104,7 +104,7 @@ namespace herdProtectScan
             }
             else if( this.detectedFileObject.ScanObject.ScanDetermination == ScanObject.ScanDeterminations.ProbablyHarmless || this.detectedFileObject.ScanObject.ScanDetermination == ScanObject.ScanDeterminations.ProbablyHarmful )
             {
-                this.Reccomendation = "This file has been marked probably harmless by anti-virus engines.  We recommend that you remove this file if you are not certain that it is safe."; 
+                this.Reccomendation = "This file has been marked probably " + (this.detectedFileObject.ScanObject.ScanDetermination == ScanObject.ScanDeterminations.ProbablyHarmful ? "harmful" : "harmless") + " by anti-virus engines.  We recommend that you remove this file if you are not certain that it is safe."; 
                 this.ReccomendationRemove = true;
             }
 
@@ -687,7 +687,7 @@ namespace herdProtectScan
 
                 // Explorer's /select argument opens the containing folder with the file
                 // highlighted.
-                ProcessesUtils.executeProcess("explorer.exe", "/select," + this.detectedFileObject.FilePath + ",\"", ProcessWindowStyle.Normal);
+                ProcessesUtils.executeProcess("explorer.exe", "/select,\"" + this.detectedFileObject.FilePath + "\"", ProcessWindowStyle.Normal);
             }
             catch (Exception ex)
             {
@@ -779,6 +779,8 @@ namespace herdProtectScan
         /// </summary>
         private void RemoveWorker(object e)
         {
+            try
+            {
             // Start off blocking all actions to the scanner results control.
             ((frmMain)this.ParentForm).octlScanResults.ctlScanResults_ShowRemovingProgress(true);
 
@@ -916,6 +918,18 @@ namespace herdProtectScan
             }
 
             strResult = "";
+            }
+            catch (Exception ex)
+            {
+                Manager.logError("ctlScanResults_Item", "RemoveWorker", "", "RemoveWorker" + "  -  ", ex);
+                try
+                {
+                    ((frmMain)this.ParentForm).octlScanResults.ctlScanResults_ShowRemovingProgress(false);
+                }
+                catch
+                {
+                }
+            }
         }
         private void HideActionButton()
         {
