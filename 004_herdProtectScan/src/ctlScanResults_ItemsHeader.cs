@@ -164,6 +164,7 @@ namespace herdProtectScan
                 lblHeader.Text = header;
                 // A count of zero or less shows nothing, not "(0)".
                 lblHeaderCount.Text = (count > 0) ? " (" + count.ToString() + ")" : "";
+                lblHeaderCount.Visible = (count > 0);
 
                 lblHeader.ForeColor = Color.FromArgb(100, 100, 100);
                 lblHeaderCount.ForeColor = Color.FromArgb(100, 100, 100);
