@@ -315,8 +315,8 @@ namespace herdProtectScan
                         // and the next 16 bits are Y. For example, an LParam of 0x00C80064 gives x
                         // = 100 and y = 200 before PointToClient turns them into client
                         // coordinates.
-                        x = (int)((long)lparam & 0xffff);
-                        y = (int)(((long)m.LParam & 0xffff0000L) >> 16);
+                        x = unchecked((short)((long)lparam & 0xffff));
+                        y = unchecked((short)(((long)m.LParam & 0xffff0000L) >> 16));
                         Point clientpoint = this.PointToClient(new Point(x, y));
                         Size allcsize = this.ClientSize;
 
