@@ -250,9 +250,9 @@ namespace herdProtectScan
                             if (forceUpdate || this.ForceUpdate)
                             {
                                 base.Size = new Size(this.parentForm.Width + this.sizeoffset, this.parentForm.Height + this.sizeoffset);
-                                // The bitmap is sized from the owner's client area, while
-                                // base.Size and the outline rectangle use the owner's outer size.
-                                Bitmap image = new Bitmap(this.parentForm.ClientSize.Width + this.sizeoffset, this.parentForm.ClientSize.Height + this.sizeoffset);
+                                // The bitmap, base.Size and the outline rectangle all use the
+                                // owner's outer size.
+                                Bitmap image = new Bitmap(this.parentForm.Width + this.sizeoffset, this.parentForm.Height + this.sizeoffset);
                                 using (Graphics graphics = Graphics.FromImage(image))
                                 {
                                     graphics.SmoothingMode = SmoothingMode.AntiAlias;
@@ -340,6 +340,7 @@ namespace herdProtectScan
                                 // clears HideShadow. Otherwise it is darker while the owner is the
                                 // foreground window, e.g. 110 against 90 without Metro UI.
                                 this.SelectBitmap(image, this.HideShadow ? 0 : (this.parentActive ? (calbeBex.Utilities.OSVersion.HasMetroUI ? 60 : 110) : (calbeBex.Utilities.OSVersion.HasMetroUI ? 40 : 90)));
+                                image.Dispose();
                                 // The forced redraw is consumed here, so later moves only
                                 // reposition the window and do not repaint the bitmap.
                                 this.ForceUpdate = false;
