@@ -136,7 +136,8 @@ namespace calbeBex.Utilities
             {
                 var imgBytes = Convert.FromBase64String(base64String);
 
-                using (var ms = new MemoryStream(imgBytes, 0, imgBytes.Length))
+                // The stream stays open because the Image reads from it for its whole lifetime.
+                var ms = new MemoryStream(imgBytes, 0, imgBytes.Length);
                 {
                     ms.Write(imgBytes, 0, imgBytes.Length);
                     var image = Image.FromStream(ms, true);
@@ -196,10 +197,11 @@ namespace calbeBex.Utilities
                         break;
                 }
 
+                var alphaBmp = IsAlpha ? new Bitmap(resBmp) : null;
                 icoBmp.UnlockBits(bmpData);
                     
                 if (IsAlpha)
-                    return new Bitmap(resBmp);
+                    return alphaBmp;
 
                 return new Bitmap(ico.ToBitmap());
             }
