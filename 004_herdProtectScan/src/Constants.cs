@@ -50,6 +50,6 @@ namespace herdProtectEULA
     }
 }
 
-// Imported by frmFileDetails.3.cs; no type of them is used.
+// Imported by frmFileDetails.HtmlView.cs; no type of them is used.
 namespace herdProtectLib { }
 namespace Secretary { }
