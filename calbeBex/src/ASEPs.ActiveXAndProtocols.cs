@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using calbeBex.Utilities;
-using StringTable = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo;
 
 namespace calbeBex
 {
@@ -26,16 +25,16 @@ namespace calbeBex
                 // http://support.microsoft.com/kb/326961
 
                 // HKLM, 32 bits, Wow6432Node will be returned
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(128470)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(128470)));
 
                 // HKLM, 64 bits
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(128612)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(128612)));
 
                 // HKCU 32 and 64 bit
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.CurrentUser, StringTable.eNADsmHma(128778)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.CurrentUser, StringTable.getString(128778)));
 
                 // HKCU 32 and 64 bit
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.CurrentUser, StringTable.eNADsmHma(128920)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.CurrentUser, StringTable.getString(128920)));
 
                 // All four keys are scanned with the same rules. Entries are value names under the
                 // key, and each value's data is taken as a CLSID.
@@ -86,7 +85,7 @@ namespace calbeBex
                                         {
                                             ASEPObject newASEPObject = new ASEPObject();
 
-                                            newASEPObject.ASEP = StringTable.eNADsmHma(129086);
+                                            newASEPObject.ASEP = StringTable.getString(129086);
                                             newASEPObject.FilePath = filePath.ToLower();
                                             newASEPObject.DisplayName = subKeyValueName;
                                             newASEPObject.CLSID = subKeyValue;
@@ -102,7 +101,7 @@ namespace calbeBex
                                             // default, so a quarantined entry always ends up
                                             // Quarantined. The out parameter writes the GUID
                                             // straight into the new object.
-                                            if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(129146), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                            if (Quarantine.isQuarantinedASEP(StringTable.getString(129146), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                             {
                                                 newASEPObject.State = ASEPObject.States.Quarantined;
                                             }
@@ -126,7 +125,7 @@ namespace calbeBex
                 // Any exception ends the whole scan, including the remaining keys, and is only
                 // logged. The caller then gets whatever paths were collected before the failure,
                 // and ASEPObjects may already hold some entries.
-                Manager.logError(StringTable.eNADsmHma(129206), StringTable.eNADsmHma(129244), StringTable.eNADsmHma(129258), StringTable.eNADsmHma(129324), e);
+                Manager.logError(StringTable.getString(129206), StringTable.getString(129244), StringTable.getString(129258), StringTable.getString(129324), e);
             }
 
             return autoRunList;
@@ -155,10 +154,10 @@ namespace calbeBex
 
                 // http://msdn.microsoft.com/library/default.asp?url=/workshop/components/activex/safety.asp
 
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(129342)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(129342)));
 
                 // http://hybrid.msfn.org/index.php?showtopic=45781&view=findpost&p=293971
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(129460)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(129460)));
 
                 foreach (KeyValuePair<Microsoft.Win32.RegistryKey, string> registryKey in registryKeys)
                 {
@@ -175,16 +174,16 @@ namespace calbeBex
                         {
                             // Read before the file loop so every file of this install shares the
                             // same Data1.
-                            string subKeyValue = RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.eNADsmHma(129602) + subKeyValueName, StringTable.eNADsmHma(129608));
+                            string subKeyValue = RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.getString(129602) + subKeyValueName, StringTable.getString(129608));
 
                             // Read once per install subkey and stored as Data2 for each file found
                             // under it.
-                            string stubPath = RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.eNADsmHma(129630) + subKeyValueName + StringTable.eNADsmHma(129636), StringTable.eNADsmHma(129680));
+                            string stubPath = RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.getString(129630) + subKeyValueName + StringTable.getString(129636), StringTable.getString(129680));
 
                             // Under each install the value names themselves are taken as file
                             // paths and resolved, so one install can produce several entries, one
                             // per existing file.
-                            string[] subKeyValueNames1 = RegistryUtils.EnumRegistryValueNames(regKey, regKeyValue + StringTable.eNADsmHma(129700) + subKeyValueName + StringTable.eNADsmHma(129706));
+                            string[] subKeyValueNames1 = RegistryUtils.EnumRegistryValueNames(regKey, regKeyValue + StringTable.getString(129700) + subKeyValueName + StringTable.getString(129706));
 
                             foreach (string subKeyValueName1 in subKeyValueNames1)
                             {
@@ -204,7 +203,7 @@ namespace calbeBex
                                             {
                                                 ASEPObject newASEPObject = new ASEPObject();
 
-                                                newASEPObject.ASEP = StringTable.eNADsmHma(129740);
+                                                newASEPObject.ASEP = StringTable.getString(129740);
                                                 newASEPObject.FilePath = filePath.ToLower();
                                                 newASEPObject.DisplayName = subKeyValueName;
                                                 newASEPObject.CLSID = subKeyValueName;
@@ -222,7 +221,7 @@ namespace calbeBex
                                                     newASEPObject.State = ASEPObject.States.Disabled;
                                                 }
 
-                                                if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(129774), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                                if (Quarantine.isQuarantinedASEP(StringTable.getString(129774), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                                 {
                                                     newASEPObject.State = ASEPObject.States.Quarantined;
                                                 }
@@ -230,7 +229,7 @@ namespace calbeBex
                                                 // The whole install subkey is recorded as the
                                                 // resource, not a single value, because the entry is
                                                 // built from several values under it.
-                                                newASEPObject.addResourceObjectRegistryKey(new ResourceObjectRegistryKey(regKey, regKeyValue + StringTable.eNADsmHma(129808) + subKeyValueName));
+                                                newASEPObject.addResourceObjectRegistryKey(new ResourceObjectRegistryKey(regKey, regKeyValue + StringTable.getString(129808) + subKeyValueName));
 
                                                 ASEPObjects.Add(newASEPObject);
                                             }
@@ -246,7 +245,7 @@ namespace calbeBex
             {
                 // An exception stops both keys and is only logged; paths found before it are still
                 // returned.
-                Manager.logError(StringTable.eNADsmHma(129814), StringTable.eNADsmHma(129852), StringTable.eNADsmHma(129866), StringTable.eNADsmHma(129906), e);
+                Manager.logError(StringTable.getString(129814), StringTable.getString(129852), StringTable.getString(129866), StringTable.getString(129906), e);
             }
 
             return autoRunList;
@@ -273,10 +272,10 @@ namespace calbeBex
                 List<KeyValuePair<Microsoft.Win32.RegistryKey, string>> registryKeys = new List<KeyValuePair<Microsoft.Win32.RegistryKey, string>>();
 
                 // HKLM, 32 and 64 bits
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(129924)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(129924)));
 
                 // HKLM, 32 bits, Wow6432Node will be returned
-                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.eNADsmHma(130044)));
+                registryKeys.Add(new KeyValuePair<Microsoft.Win32.RegistryKey, string>(Microsoft.Win32.Registry.LocalMachine, StringTable.getString(130044)));
 
                 foreach (KeyValuePair<Microsoft.Win32.RegistryKey, string> registryKey in registryKeys)
                 {
@@ -293,7 +292,7 @@ namespace calbeBex
                         {
                             // The comparison is exact and case-sensitive, so a subkey whose value
                             // differs only in case is skipped.
-                            if (RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.eNADsmHma(130188) + subKeyValueName, StringTable.eNADsmHma(130194)) == StringTable.eNADsmHma(130236))
+                            if (RegistryUtils.GetRegistryValue(regKey, regKeyValue + StringTable.getString(130188) + subKeyValueName, StringTable.getString(130194)) == StringTable.getString(130236))
                             {
                                 string filePath = FileSystemUtils.getFilePathFromCLSID(subKeyValueName);
 
@@ -307,7 +306,7 @@ namespace calbeBex
                                         {
                                             ASEPObject newASEPObject = new ASEPObject();
 
-                                            newASEPObject.ASEP = StringTable.eNADsmHma(130242);
+                                            newASEPObject.ASEP = StringTable.getString(130242);
                                             newASEPObject.FilePath = filePath.ToLower();
                                             newASEPObject.DisplayName = subKeyValueName;
                                             newASEPObject.CLSID = subKeyValueName;
@@ -318,14 +317,14 @@ namespace calbeBex
                                             newASEPObject.Data2 = "";
                                             newASEPObject.Data3 = "";
 
-                                            if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(130278), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                            if (Quarantine.isQuarantinedASEP(StringTable.getString(130278), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                             {
                                                 newASEPObject.State = ASEPObject.States.Quarantined;
                                             }
 
                                             // The subkey for the CLSID is recorded as the
                                             // resource.
-                                            newASEPObject.addResourceObjectRegistryKey(new ResourceObjectRegistryKey(regKey, regKeyValue + StringTable.eNADsmHma(130314) + subKeyValueName));
+                                            newASEPObject.addResourceObjectRegistryKey(new ResourceObjectRegistryKey(regKey, regKeyValue + StringTable.getString(130314) + subKeyValueName));
 
                                             ASEPObjects.Add(newASEPObject);
                                         }
@@ -339,7 +338,7 @@ namespace calbeBex
             catch (System.Exception e)
             {
                 // An exception ends the scan of both keys and is only logged.
-                Manager.logError(StringTable.eNADsmHma(130320), StringTable.eNADsmHma(130358), StringTable.eNADsmHma(130372), StringTable.eNADsmHma(130414), e);
+                Manager.logError(StringTable.getString(130320), StringTable.getString(130358), StringTable.getString(130372), StringTable.getString(130414), e);
             }
 
             return autoRunList;
@@ -366,13 +365,13 @@ namespace calbeBex
                 // http://support.microsoft.com/kb/299648
 
                 // http://support.microsoft.com/?kbid=238963
-                string regKeyValue = StringTable.eNADsmHma(130432);
+                string regKeyValue = StringTable.getString(130432);
 
                 // The list of names to check is a fixed string split on the characters of a
                 // separator string, so adding a name there adds a lookup here. Split keeps empty
                 // pieces, so a doubled separator yields an empty name that is looked up like any
                 // other.
-                string[] subKeyValueNames = regKeyValue.Split(StringTable.eNADsmHma(131472).ToCharArray());
+                string[] subKeyValueNames = regKeyValue.Split(StringTable.getString(131472).ToCharArray());
 
                 foreach (string subKeyValueName in subKeyValueNames)
                 {
@@ -381,7 +380,7 @@ namespace calbeBex
                     if (subKeyValueName != null)
                     {
                         // The empty value name reads the default value of the command key.
-                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.eNADsmHma(131478), "");
+                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.getString(131478), "");
 
                         // The command line is reduced to a file path before the existence check;
                         // commands that do not resolve to an existing file are not listed.
@@ -397,25 +396,25 @@ namespace calbeBex
                                 {
                                     ASEPObject newASEPObject = new ASEPObject();
 
-                                    newASEPObject.ASEP = StringTable.eNADsmHma(131520);
+                                    newASEPObject.ASEP = StringTable.getString(131520);
                                     newASEPObject.FilePath = subKeyValue.ToLower();
                                     newASEPObject.DisplayName = subKeyValueName;
                                     newASEPObject.CLSID = "";
                                     newASEPObject.CLSIDName = "";
                                     // Data1 keeps the raw command as read from the registry, while
                                     // FilePath keeps the resolved, lower-cased file.
-                                    newASEPObject.Data1 = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.eNADsmHma(131558), "");
+                                    newASEPObject.Data1 = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.getString(131558), "");
                                     newASEPObject.Data2 = "";
                                     newASEPObject.Data3 = "";
 
-                                    if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(131600), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                    if (Quarantine.isQuarantinedASEP(StringTable.getString(131600), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                     {
                                         newASEPObject.State = ASEPObject.States.Quarantined;
                                     }
 
                                     // The default value of the command key is recorded as the
                                     // resource, with its current data read again.
-                                    newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.eNADsmHma(131638), "", RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.eNADsmHma(131680), "")));
+                                    newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.getString(131638), "", RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, subKeyValueName + StringTable.getString(131680), "")));
 
                                     ASEPObjects.Add(newASEPObject);
                                 }
@@ -427,7 +426,7 @@ namespace calbeBex
             catch (System.Exception e)
             {
                 // An exception stops the remaining names and is only logged.
-                Manager.logError(StringTable.eNADsmHma(131722), StringTable.eNADsmHma(131760), StringTable.eNADsmHma(131774), StringTable.eNADsmHma(131818), e);
+                Manager.logError(StringTable.getString(131722), StringTable.getString(131760), StringTable.getString(131774), StringTable.getString(131818), e);
             }
 
             return autoRunList;
@@ -453,13 +452,13 @@ namespace calbeBex
             {
                 // Each subkey name under this key is one filter entry; its CLSID is read from a
                 // value under that subkey.
-                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(131836));
+                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(131836));
 
                 foreach (string subKeyValueName in subKeyValueNames)
                 {
                     if (subKeyValueName != null)
                     {
-                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(131872) + subKeyValueName, StringTable.eNADsmHma(131910));
+                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(131872) + subKeyValueName, StringTable.getString(131910));
 
                         // As above, only values longer than ten characters are treated as CLSIDs.
                         if (subKeyValue.Length > 10)
@@ -476,25 +475,25 @@ namespace calbeBex
                                     {
                                         ASEPObject newASEPObject = new ASEPObject();
 
-                                        newASEPObject.ASEP = StringTable.eNADsmHma(131924);
+                                        newASEPObject.ASEP = StringTable.getString(131924);
                                         newASEPObject.FilePath = filePath.ToLower();
                                         newASEPObject.DisplayName = subKeyValueName;
                                         // The CLSID is read again rather than reused from
                                         // subKeyValue, and CLSIDName follows this second read.
-                                        newASEPObject.CLSID = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(131960) + subKeyValueName, StringTable.eNADsmHma(131998));
+                                        newASEPObject.CLSID = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(131960) + subKeyValueName, StringTable.getString(131998));
                                         newASEPObject.CLSIDName = getNamefromCLSID(newASEPObject.CLSID);
                                         newASEPObject.Data1 = "";
                                         newASEPObject.Data2 = "";
                                         newASEPObject.Data3 = "";
 
-                                        if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(132012), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(StringTable.getString(132012), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
 
                                         // The CLSID value is recorded as the resource, with its
                                         // current data.
-                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132048) + subKeyValueName, StringTable.eNADsmHma(132086), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132100) + subKeyValueName, StringTable.eNADsmHma(132138))));
+                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132048) + subKeyValueName, StringTable.getString(132086), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132100) + subKeyValueName, StringTable.getString(132138))));
 
                                         ASEPObjects.Add(newASEPObject);
                                     }
@@ -507,7 +506,7 @@ namespace calbeBex
             catch (System.Exception e)
             {
                 // An exception stops the scan and is only logged.
-                Manager.logError(StringTable.eNADsmHma(132152), StringTable.eNADsmHma(132190), StringTable.eNADsmHma(132204), StringTable.eNADsmHma(132246), e);
+                Manager.logError(StringTable.getString(132152), StringTable.getString(132190), StringTable.getString(132204), StringTable.getString(132246), e);
             }
 
             return autoRunList;
@@ -533,13 +532,13 @@ namespace calbeBex
             {
                 // Each subkey name is one handler; it follows the same rules as the filter scan
                 // above.
-                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132264));
+                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132264));
 
                 foreach (string subKeyValueName in subKeyValueNames)
                 {
                     if (subKeyValueName != null)
                     {
-                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132302) + subKeyValueName, StringTable.eNADsmHma(132342));
+                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132302) + subKeyValueName, StringTable.getString(132342));
 
                         if (subKeyValue.Length > 10)
                         {
@@ -555,23 +554,23 @@ namespace calbeBex
                                     {
                                         ASEPObject newASEPObject = new ASEPObject();
 
-                                        newASEPObject.ASEP = StringTable.eNADsmHma(132356);
+                                        newASEPObject.ASEP = StringTable.getString(132356);
                                         newASEPObject.FilePath = filePath.ToLower();
                                         newASEPObject.DisplayName = subKeyValueName;
                                         // As with filters, the CLSID is read a second time for the
                                         // record.
-                                        newASEPObject.CLSID = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132394) + subKeyValueName, StringTable.eNADsmHma(132434));
+                                        newASEPObject.CLSID = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132394) + subKeyValueName, StringTable.getString(132434));
                                         newASEPObject.CLSIDName = getNamefromCLSID(newASEPObject.CLSID);
                                         newASEPObject.Data1 = "";
                                         newASEPObject.Data2 = "";
                                         newASEPObject.Data3 = "";
 
-                                        if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(132448), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(StringTable.getString(132448), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
 
-                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132486) + subKeyValueName, StringTable.eNADsmHma(132526), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132540) + subKeyValueName, StringTable.eNADsmHma(132580))));
+                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132486) + subKeyValueName, StringTable.getString(132526), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132540) + subKeyValueName, StringTable.getString(132580))));
 
                                         ASEPObjects.Add(newASEPObject);
                                     }
@@ -584,7 +583,7 @@ namespace calbeBex
             catch (System.Exception e)
             {
                 // An exception stops the scan and is only logged.
-                Manager.logError(StringTable.eNADsmHma(132594), StringTable.eNADsmHma(132632), StringTable.eNADsmHma(132646), StringTable.eNADsmHma(132690), e);
+                Manager.logError(StringTable.getString(132594), StringTable.getString(132632), StringTable.getString(132646), StringTable.getString(132690), e);
             }
 
             return autoRunList;
@@ -610,7 +609,7 @@ namespace calbeBex
             {
                 // The CLSID value for each entry sits one level deeper, under a further subkey
                 // appended after the entry name.
-                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132708));
+                string[] subKeyValueNames = RegistryUtils.EnumRegistryKeyNames(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132708));
 
                 foreach (string subKeyValueName in subKeyValueNames)
                 {
@@ -618,7 +617,7 @@ namespace calbeBex
                     {
                         // The entry name is placed between two fixed path parts; the same
                         // three-part path is used again below when the value is recorded.
-                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(132768) + subKeyValueName + StringTable.eNADsmHma(132830), StringTable.eNADsmHma(132838));
+                        string subKeyValue = RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(132768) + subKeyValueName + StringTable.getString(132830), StringTable.getString(132838));
 
                         if (subKeyValue.Length > 10)
                         {
@@ -634,7 +633,7 @@ namespace calbeBex
                                     {
                                         ASEPObject newASEPObject = new ASEPObject();
 
-                                        newASEPObject.ASEP = StringTable.eNADsmHma(132852);
+                                        newASEPObject.ASEP = StringTable.getString(132852);
                                         newASEPObject.FilePath = filePath.ToLower();
                                         newASEPObject.DisplayName = subKeyValueName;
                                         // CLSID is the value read above that located the file.
@@ -644,14 +643,14 @@ namespace calbeBex
                                         newASEPObject.Data2 = "";
                                         newASEPObject.Data3 = "";
 
-                                        if (Quarantine.isQuarantinedASEP(StringTable.eNADsmHma(132984), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
+                                        if (Quarantine.isQuarantinedASEP(StringTable.getString(132984), newASEPObject.FilePath, out newASEPObject.QuarantineGUID))
                                         {
                                             newASEPObject.State = ASEPObject.States.Quarantined;
                                         }
 
                                         // The recorded resource uses the same three-part path as
                                         // the lookup that found the file.
-                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(133040) + subKeyValueName + StringTable.eNADsmHma(133102), StringTable.eNADsmHma(133110), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.eNADsmHma(133124) + subKeyValueName + StringTable.eNADsmHma(133186), StringTable.eNADsmHma(133194))));
+                                        newASEPObject.addResourceObjectRegistryValue(new ResourceObjectRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(133040) + subKeyValueName + StringTable.getString(133102), StringTable.getString(133110), RegistryUtils.GetRegistryValue(Microsoft.Win32.Registry.ClassesRoot, StringTable.getString(133124) + subKeyValueName + StringTable.getString(133186), StringTable.getString(133194))));
 
                                         ASEPObjects.Add(newASEPObject);
                                     }
@@ -664,7 +663,7 @@ namespace calbeBex
             catch (System.Exception e)
             {
                 // An exception stops the scan and is only logged.
-                Manager.logError(StringTable.eNADsmHma(133208), StringTable.eNADsmHma(133246), StringTable.eNADsmHma(133260), StringTable.eNADsmHma(133322), e);
+                Manager.logError(StringTable.getString(133208), StringTable.getString(133246), StringTable.getString(133260), StringTable.getString(133322), e);
             }
 
             return autoRunList;

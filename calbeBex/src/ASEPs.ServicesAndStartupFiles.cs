@@ -30,7 +30,7 @@ namespace calbeBex
                 string currentUserSpecialFilder = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
                 // rootOnly limits every search in this method to the top folder. Otherwise
                 // subfolders are searched at every depth.
-                foreach (string filePath in Directory.GetFiles(currentUserSpecialFilder, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(113964), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                foreach (string filePath in Directory.GetFiles(currentUserSpecialFilder, StringTable.getString(113964), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                 {
                     startMenuShortcutPaths.Add(filePath);
                 }
@@ -38,9 +38,9 @@ namespace calbeBex
                 // Read all shortcut files (*.lnk) in the folder associated with the all users's "Start menu" directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(113974)))
+                    if (Directory.Exists(StringTable.getString(113974)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114064), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114154), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(114064), StringTable.getString(114154), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut exists in both the current user's and all users's "Start Menu" folders, default to the one found for the all users's "Start menu" directory
                             if (!filePathsToRemove.Contains(filePath))
@@ -53,9 +53,9 @@ namespace calbeBex
                 // Read all shortcut files (*.lnk) in the folder associated with the current user's programs Start menu directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114164)))
+                    if (Directory.Exists(StringTable.getString(114164)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114260), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114356), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(114260), StringTable.getString(114356), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut already exists in the current user's "Start Menu" folder, move on
                             if (!filePathsToRemove.Contains(filePath))
@@ -70,9 +70,9 @@ namespace calbeBex
                 {
                     // The path is built from the current user name placed between two fixed parts.
                     // A user name containing path characters changes which folder gets probed.
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114366) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114422)))
+                    if (Directory.Exists(StringTable.getString(114366) + Environment.UserName + StringTable.getString(114422)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114448) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114504), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114530), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(114448) + Environment.UserName + StringTable.getString(114504), StringTable.getString(114530), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut exists in both the special folder and hard-coded locations for a user's "Start menu", default to the one found in the special folder
                             if (!startMenuShortcutPaths.Contains(filePath))
@@ -85,9 +85,9 @@ namespace calbeBex
                 // Read all shortcut files (*.lnk) in the hard-coded location for the all users's "Start menu" directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114540)))
+                    if (Directory.Exists(StringTable.getString(114540)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114648), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114756), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(114648), StringTable.getString(114756), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut exists in both the special folder and hard-coded locations for the all users's "Start menu", default to the one found in the special folder
                             if (!startMenuShortcutPaths.Contains(filePath))
@@ -100,9 +100,9 @@ namespace calbeBex
                 // Read all shortcut files (*.lnk) in the hard-coded location for the current user's programs Start menu directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114766) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114788)))
+                    if (Directory.Exists(StringTable.getString(114766) + Environment.UserName + StringTable.getString(114788)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114906) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(114928), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115046), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(114906) + Environment.UserName + StringTable.getString(114928), StringTable.getString(115046), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut exists in both the special folder and hard-coded locations for the current user's programs "Start menu", default to the one found in the special folder
                             if (!startMenuShortcutPaths.Contains(filePath))
@@ -115,9 +115,9 @@ namespace calbeBex
                 // Read all shortcut files (*.lnk) in the hard-coded location for the all users's programs Start menu directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115056) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115078)))
+                    if (Directory.Exists(StringTable.getString(115056) + Environment.UserName + StringTable.getString(115078)))
                     {
-                        foreach (string filePath in Directory.GetFiles(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115240) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115262), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115424), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
+                        foreach (string filePath in Directory.GetFiles(StringTable.getString(115240) + Environment.UserName + StringTable.getString(115262), StringTable.getString(115424), (rootOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)))
                         {
                             // If a shortcut exists in both the special folder and hard-coded locations for the all users's programs "Start menu", default to the one found in the special folder
                             if (!startMenuShortcutPaths.Contains(filePath))
@@ -132,11 +132,11 @@ namespace calbeBex
                 {
                     // Paths ending in any of three fixed suffixes are compared in lower case, so
                     // the match does not depend on the casing of the file name.
-                    if (unnecessaryFile.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115434)) || unnecessaryFile.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115446)) || unnecessaryFile.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115458)))
+                    if (unnecessaryFile.ToLower().EndsWith(StringTable.getString(115434)) || unnecessaryFile.ToLower().EndsWith(StringTable.getString(115446)) || unnecessaryFile.ToLower().EndsWith(StringTable.getString(115458)))
                         filePathsToRemove.Add(unnecessaryFile);
                 }
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115470), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115508), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115522), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115576), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(115470), StringTable.getString(115508), StringTable.getString(115522), StringTable.getString(115576), ex); }
 
             startMenuShortcutPaths.RemoveAll(filePathsToRemove.Contains);
             return startMenuShortcutPaths;
@@ -165,11 +165,11 @@ namespace calbeBex
                 // Read all folder paths in the folder associated with the all users's "Start menu" directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115594)))
+                    if (Directory.Exists(StringTable.getString(115594)))
                     {
                         // Contains is an exact, case-sensitive string match, so duplicates are
                         // suppressed only when the paths are spelled identically.
-                        foreach (string folderPath in Directory.GetDirectories(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115684), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115774), SearchOption.AllDirectories))
+                        foreach (string folderPath in Directory.GetDirectories(StringTable.getString(115684), StringTable.getString(115774), SearchOption.AllDirectories))
                         {
                             // If a folder exists in both the current user's and all users's "Start Menu" folders, default to the one found for the all users's "Start menu" directory
                             if (!startMenuFolderPaths.Contains(folderPath))
@@ -182,9 +182,9 @@ namespace calbeBex
                 // Read all folder paths in the folder associated with the current user's programs Start menu directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115784)))
+                    if (Directory.Exists(StringTable.getString(115784)))
                     {
-                        foreach (string folderPath in Directory.GetDirectories(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115880), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115976), SearchOption.AllDirectories))
+                        foreach (string folderPath in Directory.GetDirectories(StringTable.getString(115880), StringTable.getString(115976), SearchOption.AllDirectories))
                         {
                             // If a folder already exists in the current user's "Start Menu" folder, move on
                             if (!startMenuFolderPaths.Contains(folderPath))
@@ -197,9 +197,9 @@ namespace calbeBex
                 // Read all folder paths in the hard-coded location for a user's "Start menu" directory
                 try
                 {
-                    if (Directory.Exists(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(115986) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116042)))
+                    if (Directory.Exists(StringTable.getString(115986) + Environment.UserName + StringTable.getString(116042)))
                     {
-                        foreach (string folderPath in Directory.GetDirectories(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116068) + Environment.UserName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116122), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116148), SearchOption.AllDirectories))
+                        foreach (string folderPath in Directory.GetDirectories(StringTable.getString(116068) + Environment.UserName + StringTable.getString(116122), StringTable.getString(116148), SearchOption.AllDirectories))
                         {
                             // If a folder exists in both the special folder and hard-coded locations for a user's "Start menu", default to the one found in the special folder
                             if (!startMenuFolderPaths.Contains(folderPath))
@@ -209,7 +209,7 @@ namespace calbeBex
                 }
                 catch { } // Hard-coded location for user's "Start menu" special folder does not exist
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116158), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116196), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116210), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116260), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(116158), StringTable.getString(116196), StringTable.getString(116210), StringTable.getString(116260), ex); }
 
             return startMenuFolderPaths;
         }
@@ -257,7 +257,7 @@ namespace calbeBex
                 ServiceController[] services = ServiceController.GetServices(Environment.MachineName);
                 foreach (ServiceController _serviceController in services)
                 {
-                    string filename = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116278) + _serviceController.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116350));
+                    string filename = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116278) + _serviceController.ServiceName, StringTable.getString(116350));
 
                     filename = FileSystemUtils.resolveFilePath(filename);
                     // Services whose resolved image path does not exist on disk are skipped
@@ -277,11 +277,11 @@ namespace calbeBex
                             if (ASEPObjects != null)
                             {
                                 ASEPObject ASEPObject = new ASEPObject();
-                                ASEPObject.ASEP = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116372);
+                                ASEPObject.ASEP = StringTable.getString(116372);
                                 ASEPObject.FilePath = filename.ToLower();
                                 ASEPObject.DisplayName = _serviceController.DisplayName;
-                                ASEPObject.CLSID = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116392) + _serviceController.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116464));
-                                ASEPObject.CLSIDName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116478) + _serviceController.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116550));
+                                ASEPObject.CLSID = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116392) + _serviceController.ServiceName, StringTable.getString(116464));
+                                ASEPObject.CLSIDName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116478) + _serviceController.ServiceName, StringTable.getString(116550));
                                 ASEPObject.Data1 = _serviceController.ServiceName;
                                 ASEPObject.Data2 = ServiceUtils.getServiceDescription(_serviceController.ServiceName);
                                 ASEPObject.Data3 = _serviceController.ServiceType.ToString();
@@ -293,7 +293,7 @@ namespace calbeBex
                                 // Quarantined overrides Disabled when both apply. QuarantineGUID
                                 // is written through the out argument whether or not a match is
                                 // found.
-                                if (Quarantine.isQuarantinedASEP(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116584), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
+                                if (Quarantine.isQuarantinedASEP(StringTable.getString(116584), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
                                     ASEPObject.State = ASEPObject.States.Quarantined;
                                 // The startup mode is not read here and is always recorded as
                                 // Unknown. Only the live status is captured.
@@ -308,7 +308,7 @@ namespace calbeBex
                     _serviceController.Dispose();
                 }
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116604), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116642), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116656), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116682), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(116604), StringTable.getString(116642), StringTable.getString(116656), StringTable.getString(116682), ex); }
 
             return fileNames;
         }
@@ -335,7 +335,7 @@ namespace calbeBex
                 {
                     // The registry value has a fixed substring stripped before use. Anything left
                     // empty skips straight to the fallback path below.
-                    string instanceName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116700) + deviceService.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116772)).Replace(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116794), "");
+                    string instanceName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116700) + deviceService.ServiceName, StringTable.getString(116772)).Replace(StringTable.getString(116794), "");
                     if (instanceName.Length > 0)
                     {
                         instanceName = FileSystemUtils.resolveFilePath(instanceName);
@@ -345,7 +345,7 @@ namespace calbeBex
                     // built path is resolved again before it is checked.
                     if (instanceName.Length == 0 || !File.Exists(instanceName))
                     {
-                        instanceName = Environment.GetFolderPath(Environment.SpecialFolder.System) + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116806) + deviceService.ServiceName + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116828);
+                        instanceName = Environment.GetFolderPath(Environment.SpecialFolder.System) + StringTable.getString(116806) + deviceService.ServiceName + StringTable.getString(116828);
                         instanceName = FileSystemUtils.resolveFilePath(instanceName);
                     }
 
@@ -361,11 +361,11 @@ namespace calbeBex
                             if (ASEPObjects != null)
                             {
                                 ASEPObject ASEPObject = new ASEPObject();
-                                ASEPObject.ASEP = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116840);
+                                ASEPObject.ASEP = StringTable.getString(116840);
                                 ASEPObject.FilePath = instanceName.ToLower();
                                 ASEPObject.DisplayName = deviceService.DisplayName;
-                                ASEPObject.CLSID = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116858) + deviceService.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116930));
-                                ASEPObject.CLSIDName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(116944) + deviceService.ServiceName, e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117016));
+                                ASEPObject.CLSID = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116858) + deviceService.ServiceName, StringTable.getString(116930));
+                                ASEPObject.CLSIDName = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(116944) + deviceService.ServiceName, StringTable.getString(117016));
                                 ASEPObject.Data1 = deviceService.ServiceName;
                                 ASEPObject.Data2 = ServiceUtils.getServiceDescription(deviceService.ServiceName);
                                 ASEPObject.Data3 = deviceService.ServiceType.ToString();
@@ -377,7 +377,7 @@ namespace calbeBex
                                 // Quarantined overrides Disabled when both apply. QuarantineGUID
                                 // is written through the out argument whether or not a match is
                                 // found.
-                                if (Quarantine.isQuarantinedASEP(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117050), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
+                                if (Quarantine.isQuarantinedASEP(StringTable.getString(117050), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
                                     ASEPObject.State = ASEPObject.States.Quarantined;
                                 // The startup mode is not read here and is always recorded as
                                 // Unknown. Only the live status is captured.
@@ -392,7 +392,7 @@ namespace calbeBex
                     deviceService.Dispose();
                 }
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117068), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117106), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117120), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117144), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(117068), StringTable.getString(117106), StringTable.getString(117120), StringTable.getString(117144), ex); }
 
             return driverFilePaths;
         }
@@ -432,11 +432,11 @@ namespace calbeBex
                 if (!paths.Contains(commonStartMenuFolder))
                     paths.Add(commonStartMenuFolder);
 
-                string userLocalAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117162));
+                string userLocalAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), StringTable.getString(117162));
                 if (!paths.Contains(userLocalAppDataFolder))
                     paths.Add(userLocalAppDataFolder);
 
-                string userRoamingAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117256));
+                string userRoamingAppDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.getString(117256));
                 if (!paths.Contains(userRoamingAppDataFolder))
                     paths.Add(userRoamingAppDataFolder);
 
@@ -451,12 +451,12 @@ namespace calbeBex
                             // Entries with one particular suffix are skipped before any resolving
                             // happens. The null and existence checks guard against files removed
                             // between listing and reading.
-                            if (file != null && !file.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117350)) && File.Exists(file))
+                            if (file != null && !file.ToLower().EndsWith(StringTable.getString(117350)) && File.Exists(file))
                             {
                                 // Resolve the referenced file path from the shortcut
                                 string filename = "";
                                 bool bResourceObject = false;
-                                if (file.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117376)))
+                                if (file.ToLower().EndsWith(StringTable.getString(117376)))
                                 {
                                     // For a shortcut, the recorded file is the target the link
                                     // points to. bResourceObject marks that the on-disk entry and
@@ -482,7 +482,7 @@ namespace calbeBex
                                         if (ASEPObjects != null)
                                         {
                                             ASEPObject ASEPObject = new ASEPObject();
-                                            ASEPObject.ASEP = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117388);
+                                            ASEPObject.ASEP = StringTable.getString(117388);
                                             ASEPObject.FilePath = filename.ToLower();
                                             ASEPObject.DisplayName = FileSystemUtils.getFileNameFromPath(filename);
                                             ASEPObject.CLSID = "";
@@ -490,7 +490,7 @@ namespace calbeBex
                                             ASEPObject.Data1 = FileSystemUtils.cleanFilePath(file);
                                             ASEPObject.Data2 = "";
                                             ASEPObject.Data3 = "";
-                                            if (Quarantine.isQuarantinedASEP(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117424), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
+                                            if (Quarantine.isQuarantinedASEP(StringTable.getString(117424), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
                                                 ASEPObject.State = ASEPObject.States.Quarantined;
                                             // The second argument carries the shortcut path only
                                             // when the entry was a shortcut; plain files pass an
@@ -505,7 +505,7 @@ namespace calbeBex
                     }
                 }
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117460), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117498), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117512), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117554), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(117460), StringTable.getString(117498), StringTable.getString(117512), StringTable.getString(117554), ex); }
 
             // On any exception the error is logged and the files found up to that point are
             // returned.
@@ -541,7 +541,7 @@ namespace calbeBex
                 if (!paths.Contains(commonStartupFolder))
                     paths.Add(commonStartupFolder);
 
-                string commonStartupMenuFolder = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117572);
+                string commonStartupMenuFolder = StringTable.getString(117572);
                 if (!paths.Contains(commonStartupMenuFolder))
                     paths.Add(commonStartupMenuFolder);
 
@@ -556,12 +556,12 @@ namespace calbeBex
                             // Entries with one particular suffix are skipped before any resolving
                             // happens. The null and existence checks guard against files removed
                             // between listing and reading.
-                            if (file != null && !file.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117696)) && File.Exists(file))
+                            if (file != null && !file.ToLower().EndsWith(StringTable.getString(117696)) && File.Exists(file))
                             {
                                 // Resolve the referenced file path from the shortcut
                                 string filename = "";
                                 bool bResourceObject = false;
-                                if (file.ToLower().EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117722)))
+                                if (file.ToLower().EndsWith(StringTable.getString(117722)))
                                 {
                                     // For a shortcut, the recorded file is the target the link
                                     // points to. bResourceObject marks that the on-disk entry and
@@ -587,7 +587,7 @@ namespace calbeBex
                                         if (ASEPObjects != null)
                                         {
                                             ASEPObject ASEPObject = new ASEPObject();
-                                            ASEPObject.ASEP = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117734);
+                                            ASEPObject.ASEP = StringTable.getString(117734);
                                             ASEPObject.FilePath = filename.ToLower();
                                             ASEPObject.DisplayName = FileSystemUtils.getFileNameFromPath(filename);
                                             ASEPObject.CLSID = "";
@@ -595,7 +595,7 @@ namespace calbeBex
                                             ASEPObject.Data1 = FileSystemUtils.cleanFilePath(file);
                                             ASEPObject.Data2 = "";
                                             ASEPObject.Data3 = "";
-                                            if (Quarantine.isQuarantinedASEP(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117770), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
+                                            if (Quarantine.isQuarantinedASEP(StringTable.getString(117770), ASEPObject.FilePath, out ASEPObject.QuarantineGUID))
                                                 ASEPObject.State = ASEPObject.States.Quarantined;
                                             // The second argument carries the shortcut path only
                                             // when the entry was a shortcut; plain files pass an
@@ -610,7 +610,7 @@ namespace calbeBex
                     }
                 }
             }
-            catch (Exception ex) { Manager.logError(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117814), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117852), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117866), e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(117916), ex); }
+            catch (Exception ex) { Manager.logError(StringTable.getString(117814), StringTable.getString(117852), StringTable.getString(117866), StringTable.getString(117916), ex); }
 
             // On any exception the error is logged and the files found up to that point are
             // returned.

@@ -4,19 +4,16 @@
 // the original literal would stand.
 using System;
 
-namespace e3nXyWx54eXrMCJOPu
+namespace calbeBex
 {
-    internal static class eAcKHQHop2SvdpjExo
+    internal static class StringTable
     {
-        internal static string eNADsmHma(int id)
+        internal static string getString(int id)
         {
             return id.ToString();
         }
     }
-}
 
-namespace calbeBex
-{
     internal static class StringDecryptor
     {
         internal static string Decrypt(int id)

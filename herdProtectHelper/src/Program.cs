@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using calbeBex;
 using calbeBex.Utilities;
-using StringDecoder = e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo;
 
 namespace herdProtectHelper
 {
@@ -20,25 +19,25 @@ namespace herdProtectHelper
             {
                 // Only the first matching switch runs, in this order, and each branch returns.
                 // Arguments with no known switch end the program silently with no output.
-                if (_getArgIndex(StringDecoder.MF9IxeKJg(0), args))
+                if (_getArgIndex(StringTable.getString(0), args))
                 {
 					_runCommandSendOutWhitelist(args);
                     return;
                 }
 
-                if (_getArgIndex(StringDecoder.MF9IxeKJg(28), args))
+                if (_getArgIndex(StringTable.getString(28), args))
                 {
 					_runCommandSubmitFile(args);
                     return;
                 }
 
-                if (_getArgIndex(StringDecoder.MF9IxeKJg(52), args))
+                if (_getArgIndex(StringTable.getString(52), args))
                 {
 					_runCommandKillProcess(args);
                     return;
                 }
 
-                if (_getArgIndex(StringDecoder.MF9IxeKJg(78), args))
+                if (_getArgIndex(StringTable.getString(78), args))
                 {
 					_runCommandDeleteFile(args);
                     return;
@@ -48,7 +47,7 @@ namespace herdProtectHelper
             {
                 // A failure in one command is logged and the process exits normally, without
                 // writing anything to the console.
-                Manager.logError(StringDecoder.MF9IxeKJg(102), StringDecoder.MF9IxeKJg(140), StringDecoder.MF9IxeKJg(158), StringDecoder.MF9IxeKJg(170), e);
+                Manager.logError(StringTable.getString(102), StringTable.getString(140), StringTable.getString(158), StringTable.getString(170), e);
             }
         }
 
@@ -90,7 +89,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(190), StringDecoder.MF9IxeKJg(228), StringDecoder.MF9IxeKJg(246), StringDecoder.MF9IxeKJg(260) + ((String)n), e);
+			Manager.logError(StringTable.getString(190), StringTable.getString(228), StringTable.getString(246), StringTable.getString(260) + ((String)n), e);
 				
 			}
 			return result;
@@ -126,7 +125,7 @@ namespace herdProtectHelper
 						{
 							// A prefix match without the separator is skipped and the search goes
 							// on. The result then stays empty if nothing later matches.
-							if ( val.Contains(StringDecoder.MF9IxeKJg(288)) == true)
+							if ( val.Contains(StringTable.getString(288)) == true)
 							{
 								// Takes everything after the name plus one character, so the
 								// separator must come straight after the name. For a 4-character
@@ -145,7 +144,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(294), StringDecoder.MF9IxeKJg(332), StringDecoder.MF9IxeKJg(350),  StringDecoder.MF9IxeKJg(376) + ((String)n), e);
+			Manager.logError(StringTable.getString(294), StringTable.getString(332), StringTable.getString(350),  StringTable.getString(376) + ((String)n), e);
 			}
 			
 			return result;
@@ -158,14 +157,14 @@ namespace herdProtectHelper
 
 			try
 			{
-				String urlWhitelist = (String)_getArgValue(StringDecoder.MF9IxeKJg(404), n);
+				String urlWhitelist = (String)_getArgValue(StringTable.getString(404), n);
                 // Without a target URL nothing is uploaded or printed.
                 if (urlWhitelist.Length <= 0)
                 {
                     return;
                 }
 
-				whitelistFile = (String)_getArgValue(StringDecoder.MF9IxeKJg(414), n);
+				whitelistFile = (String)_getArgValue(StringTable.getString(414), n);
 
                 String content = "";
                 // File names of two characters or fewer are ignored. The upload still goes ahead
@@ -183,7 +182,7 @@ namespace herdProtectHelper
                 }
 
 				String headersWhitelist = "";
-                headersWhitelist = (String)_getArgValue(StringDecoder.MF9IxeKJg(428), n);
+                headersWhitelist = (String)_getArgValue(StringTable.getString(428), n);
 
 				// The upload is attempted even when the file was missing, sending an empty body.
 				// The response is printed as returned.
@@ -196,7 +195,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(444), StringDecoder.MF9IxeKJg(482), StringDecoder.MF9IxeKJg(500), StringDecoder.MF9IxeKJg(528) + whitelistFile, e);
+			Manager.logError(StringTable.getString(444), StringTable.getString(482), StringTable.getString(500), StringTable.getString(528) + whitelistFile, e);
 			}
         }
 
@@ -207,7 +206,7 @@ namespace herdProtectHelper
 			{
                 // Part of the value is stripped from the path before the existence check. Without
                 // this, paths given with that text would not be found.
-                String filePath = (String)_getArgValue(StringDecoder.MF9IxeKJg(556), n).Replace(StringDecoder.MF9IxeKJg(576), "");
+                String filePath = (String)_getArgValue(StringTable.getString(556), n).Replace(StringTable.getString(576), "");
                 if (filePath.Length <= 0)
                 {
                     return;
@@ -236,7 +235,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(582), StringDecoder.MF9IxeKJg(620), StringDecoder.MF9IxeKJg(638),  StringDecoder.MF9IxeKJg(662), e);
+			Manager.logError(StringTable.getString(582), StringTable.getString(620), StringTable.getString(638),  StringTable.getString(662), e);
 			}
         }
 
@@ -248,7 +247,7 @@ namespace herdProtectHelper
 				int nPID = 0;
 				// If parsing fails, nPID stays 0, and the check below rejects it along with
 				// negative IDs.
-				Int32.TryParse( (String)_getArgValue(StringDecoder.MF9IxeKJg(680), n), out nPID);
+				Int32.TryParse( (String)_getArgValue(StringTable.getString(680), n), out nPID);
                 if (nPID <= 0)
                 {
                     return;
@@ -257,7 +256,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(690), StringDecoder.MF9IxeKJg(728), StringDecoder.MF9IxeKJg(746), StringDecoder.MF9IxeKJg(772), e);
+			Manager.logError(StringTable.getString(690), StringTable.getString(728), StringTable.getString(746), StringTable.getString(772), e);
 			}
         }
 
@@ -266,7 +265,7 @@ namespace herdProtectHelper
         {
 			try
 			{
-				String param = (String)_getArgValue(StringDecoder.MF9IxeKJg(790), n).Replace(StringDecoder.MF9IxeKJg(810), "");
+				String param = (String)_getArgValue(StringTable.getString(790), n).Replace(StringTable.getString(810), "");
                 // Empty or nonexistent paths produce no output, unlike a failed delete, which
                 // prints False.
                 if (param.Length > 0)
@@ -279,7 +278,7 @@ namespace herdProtectHelper
 			}
 			catch (Exception e)
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(816), StringDecoder.MF9IxeKJg(854), StringDecoder.MF9IxeKJg(872), StringDecoder.MF9IxeKJg(898), e);
+			Manager.logError(StringTable.getString(816), StringTable.getString(854), StringTable.getString(872), StringTable.getString(898), e);
 			}
         }
 
@@ -289,7 +288,7 @@ namespace herdProtectHelper
 			// Any exception thrown while logging is swallowed so the handler itself never throws.
 			try
 			{
-			Manager.logError(StringDecoder.MF9IxeKJg(916), StringDecoder.MF9IxeKJg(954), StringDecoder.MF9IxeKJg(972), StringDecoder.MF9IxeKJg(1016), (Exception)((UnhandledExceptionEventArgs)args).ExceptionObject);
+			Manager.logError(StringTable.getString(916), StringTable.getString(954), StringTable.getString(972), StringTable.getString(1016), (Exception)((UnhandledExceptionEventArgs)args).ExceptionObject);
 			}
 			catch { }
 			

@@ -1,8 +1,8 @@
 // STAND-IN: the window program hides its texts behind these look-ups, and their tables are not
 // part of the source. By the project rules they decode nothing: SecureString.decrypt and
-// Common.rDgkmprfyf hand their input back unchanged, CnTIuDTsEq hands back the id as its digits,
-// and the three resource texts of ResourceManager hand back their own names. The obfuscator's
-// runtime start-up (qIeYIN0zK0I9G) has nothing to start.
+// Common.rDgkmprfyf hand their input back unchanged, StringTable.getString hands back the id as
+// its digits, and the three resource texts of ResourceManager hand back their own names. The
+// obfuscator's runtime start-up (qIeYIN0zK0I9G) has nothing to start.
 namespace herdProtectScan
 {
     public sealed partial class ResourceManager
@@ -53,11 +53,11 @@ namespace eNTBWeICFVKVYfGbsc
     }
 }
 
-namespace e3nXyWx54eXrMCJOPu
+namespace herdProtectScan
 {
-    internal static class eAcKHQHop2SvdpjExo
+    internal static class StringTable
     {
-        internal static string CnTIuDTsEq(int id)
+        internal static string getString(int id)
         {
             return id.ToString();
         }

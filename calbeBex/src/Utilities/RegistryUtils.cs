@@ -34,7 +34,7 @@ namespace calbeBex.Utilities
                         {
                             szReturn = obj.ToString();
                         }
-                        else if (obj.GetType().ToString() == e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(165448))
+                        else if (obj.GetType().ToString() == StringTable.getString(165448))
                         {
                             // Each string of a multi-line value is put on its own line. The value
                             // "a","b" becomes "a" NewLine "b" once the final newline is removed
@@ -48,11 +48,11 @@ namespace calbeBex.Utilities
                             if (szReturn.EndsWith(System.Environment.NewLine))
                                 szReturn = szReturn.Substring(0, szReturn.Length - System.Environment.NewLine.Length);
                         }
-                        else if (obj.GetType().ToString() == e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(165482))
+                        else if (obj.GetType().ToString() == StringTable.getString(165482))
                         {
                             szReturn = obj.ToString();
                         }
-                        else if (obj.GetType().ToString() == e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(165510))
+                        else if (obj.GetType().ToString() == StringTable.getString(165510))
                         {
                             // Each byte is written as its decimal number followed by a separator,
                             // and the trailing separator is then removed. Two bytes 10 and 255
@@ -60,9 +60,9 @@ namespace calbeBex.Utilities
                             // the result empty.
                             foreach (Byte szNext in (Byte[])obj)
                             {
-                                szReturn += szNext.ToString() + e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(165540);
+                                szReturn += szNext.ToString() + StringTable.getString(165540);
                             }
-                            if (szReturn.EndsWith(e3nXyWx54eXrMCJOPu.eAcKHQHop2SvdpjExo.eNADsmHma(165546)))
+                            if (szReturn.EndsWith(StringTable.getString(165546)))
                                 szReturn = szReturn.Substring(0, szReturn.Length - 1);
                         }
                         obj = null;

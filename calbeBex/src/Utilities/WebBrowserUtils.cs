@@ -8,7 +8,6 @@ using Microsoft.Win32;
 using System.Data; //CommandBehavior
 using System.Diagnostics; //FileVersionInfo
 using System.Linq; //OrderByDescending
-using e3nXyWx54eXrMCJOPu;
 
 namespace calbeBex.Utilities
 {
@@ -76,10 +75,10 @@ namespace calbeBex.Utilities
             {
                 // The value is lowercased before the Contains checks, so the matching is
                 // case-insensitive.
-                string value = RegistryUtils.GetRegistryValue(Registry.CurrentUser, eAcKHQHop2SvdpjExo.eNADsmHma(13336), "").ToLower();
-                if (value.Contains(eAcKHQHop2SvdpjExo.eNADsmHma(13420))) browser = WebBrowsers.GoogleChrome;
-                else if (value.Contains(eAcKHQHop2SvdpjExo.eNADsmHma(13444))) browser = WebBrowsers.MozillaFirefox;
-                else if (value.Contains(eAcKHQHop2SvdpjExo.eNADsmHma(13470))) browser = WebBrowsers.AppleSafari;
+                string value = RegistryUtils.GetRegistryValue(Registry.CurrentUser, StringTable.getString(13336), "").ToLower();
+                if (value.Contains(StringTable.getString(13420))) browser = WebBrowsers.GoogleChrome;
+                else if (value.Contains(StringTable.getString(13444))) browser = WebBrowsers.MozillaFirefox;
+                else if (value.Contains(StringTable.getString(13470))) browser = WebBrowsers.AppleSafari;
             }
             catch { }
             
@@ -108,26 +107,26 @@ namespace calbeBex.Utilities
             // Each candidate path is tried in order, and the first one that exists on disk is
             // returned. If none exists, the last candidate is returned anyway, so callers must
             // still check File.Exists.
-            string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), eAcKHQHop2SvdpjExo.eNADsmHma(13494));
+            string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), StringTable.getString(13494));
             try
             {
                 if (!File.Exists(appPath))
                 {
-                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(13558), "");
+                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(13558), "");
                     if (!File.Exists(appPath))
                     {
-                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(13694), "");
+                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(13694), "");
                         if (!File.Exists(appPath))
                         {
-                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(13854), "");
+                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(13854), "");
                             if (!File.Exists(appPath))
                             {
-                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(13986), "");
+                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(13986), "");
                                 if(!File.Exists(appPath))
                                 {
-                                    appPath = eAcKHQHop2SvdpjExo.eNADsmHma(14142);
+                                    appPath = StringTable.getString(14142);
                                     if (!File.Exists(appPath))
-                                        appPath = eAcKHQHop2SvdpjExo.eNADsmHma(14240);
+                                        appPath = StringTable.getString(14240);
                                 }
                             }
                         }
@@ -143,9 +142,9 @@ namespace calbeBex.Utilities
         {
             try
             {
-                string version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(14350), eAcKHQHop2SvdpjExo.eNADsmHma(14426));
+                string version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(14350), StringTable.getString(14426));
                 // A second registry location is used only when the first returns an empty string.
-                if (version.Length == 0) version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(14444), eAcKHQHop2SvdpjExo.eNADsmHma(14544));
+                if (version.Length == 0) version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(14444), StringTable.getString(14544));
                 return version;
             }
             catch { return ""; }
@@ -161,10 +160,10 @@ namespace calbeBex.Utilities
                 // This returns true as soon as the CLSID appears as a subkey under any of the four
                 // roots, checked machine-wide first. The CLSID is appended as passed, so its
                 // format must match the stored key names.
-                if (RegistryUtils.RegistryKeyExists(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(14562) + CLSID)) found = true;
-                else if (RegistryUtils.RegistryKeyExists(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(14676) + CLSID)) found = true;
-                else if (RegistryUtils.RegistryKeyExists(Registry.CurrentUser, eAcKHQHop2SvdpjExo.eNADsmHma(14814) + CLSID)) found = true;
-                else if (RegistryUtils.RegistryKeyExists(Registry.CurrentUser, eAcKHQHop2SvdpjExo.eNADsmHma(14928) + CLSID)) found = true;
+                if (RegistryUtils.RegistryKeyExists(Registry.LocalMachine, StringTable.getString(14562) + CLSID)) found = true;
+                else if (RegistryUtils.RegistryKeyExists(Registry.LocalMachine, StringTable.getString(14676) + CLSID)) found = true;
+                else if (RegistryUtils.RegistryKeyExists(Registry.CurrentUser, StringTable.getString(14814) + CLSID)) found = true;
+                else if (RegistryUtils.RegistryKeyExists(Registry.CurrentUser, StringTable.getString(14928) + CLSID)) found = true;
             }
             catch { }
             
@@ -187,7 +186,7 @@ namespace calbeBex.Utilities
 
                     // A process counts only if both its file name and its lowercased publisher
                     // match. Each matching PID starts with an empty title.
-                    if (name == eAcKHQHop2SvdpjExo.eNADsmHma(15066) && publisher.Contains(eAcKHQHop2SvdpjExo.eNADsmHma(15094))) tabDICT.Add(kvp.Key, "");
+                    if (name == StringTable.getString(15066) && publisher.Contains(StringTable.getString(15094))) tabDICT.Add(kvp.Key, "");
                 }
 
                 if (tabDICT.Count > 0)
@@ -214,7 +213,7 @@ namespace calbeBex.Utilities
 
                                     // Windows whose title equals any of five fixed strings are
                                     // skipped, leaving their PID's title unchanged.
-                                    if (!sb.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15116)) && !sb.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15142)) && !sb.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15152)) && !sb.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15178)) && !sb.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15198)))
+                                    if (!sb.ToString().Equals(StringTable.getString(15116)) && !sb.ToString().Equals(StringTable.getString(15142)) && !sb.ToString().Equals(StringTable.getString(15152)) && !sb.ToString().Equals(StringTable.getString(15178)) && !sb.ToString().Equals(StringTable.getString(15198)))
                                     {
                                         // Class names longer than 99 characters are truncated, so
                                         // they will not match the compared names.
@@ -224,7 +223,7 @@ namespace calbeBex.Utilities
                                         {
                                             // Only windows of two specific classes supply the
                                             // title.
-                                            if (className.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15256)) || className.ToString().Equals(eAcKHQHop2SvdpjExo.eNADsmHma(15288)))
+                                            if (className.ToString().Equals(StringTable.getString(15256)) || className.ToString().Equals(StringTable.getString(15288)))
                                             {
                                                 // The Tab
                                                 tabDICT[PID] = sb.ToString();
@@ -275,21 +274,21 @@ namespace calbeBex.Utilities
         {
             try
             {
-                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), eAcKHQHop2SvdpjExo.eNADsmHma(15328));
+                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), StringTable.getString(15328));
                 if (!File.Exists(appPath))
                 {
-                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(15386), "");
+                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(15386), "");
                     if (!File.Exists(appPath))
                     {
-                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(15520), "");
+                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(15520), "");
                         if (!File.Exists(appPath))
                         {
-                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(15678), "");
+                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(15678), "");
                             if (!File.Exists(appPath))
                             {
-                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(15808), "");
+                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(15808), "");
                                 if (!File.Exists(appPath))
-                                                        appPath = eAcKHQHop2SvdpjExo.eNADsmHma(15962);
+                                                        appPath = StringTable.getString(15962);
                             }
                         }
                     }
@@ -323,10 +322,10 @@ namespace calbeBex.Utilities
             string path = "";
             try
             {
-                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), eAcKHQHop2SvdpjExo.eNADsmHma(16054));
+                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), StringTable.getString(16054));
                 if (Directory.Exists(appPath))
                 {
-                    String[] folders = Directory.GetDirectories(appPath, eAcKHQHop2SvdpjExo.eNADsmHma(16106), SearchOption.TopDirectoryOnly);
+                    String[] folders = Directory.GetDirectories(appPath, StringTable.getString(16106), SearchOption.TopDirectoryOnly);
                     // The first folder the file system returns that matches the pattern is used.
                     // If there are several profiles, which one is chosen depends on enumeration
                     // order.
@@ -347,7 +346,7 @@ namespace calbeBex.Utilities
             {
                 // If no profile is found, the empty profile path makes this a relative file name,
                 // which is normally missing, so nothing is read.
-                string dbfile = Path.Combine(pathMozillaFirefoxProfile(), eAcKHQHop2SvdpjExo.eNADsmHma(16128));
+                string dbfile = Path.Combine(pathMozillaFirefoxProfile(), StringTable.getString(16128));
                 if (File.Exists(dbfile))
                 {
                     Assembly assem = null; //now correct for 64-bit
@@ -356,40 +355,40 @@ namespace calbeBex.Utilities
                     // never tried.
                     if (IntPtr.Size * 8 == 64)
                     {
-                        string a64 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), eAcKHQHop2SvdpjExo.eNADsmHma(16164));
+                        string a64 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), StringTable.getString(16164));
                         if (File.Exists(a64)) assem = Assembly.LoadFrom(a64);
                     }
                     else
                     {
-                        string a32 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), eAcKHQHop2SvdpjExo.eNADsmHma(16220));
+                        string a32 = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), StringTable.getString(16220));
                         if (File.Exists(a32)) assem = Assembly.LoadFrom(a32);
                     }
 
                     if (assem != null)
                     {
-                        Type sqlCommand = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(16276));
+                        Type sqlCommand = assem.GetType(StringTable.getString(16276));
                         // The connection string is built by wrapping the database path between a
                         // fixed prefix and suffix.
-                        object sqlCommandO = Activator.CreateInstance(sqlCommand, new object[] { eAcKHQHop2SvdpjExo.eNADsmHma(16350) + dbfile + eAcKHQHop2SvdpjExo.eNADsmHma(16378) });
-                        MethodInfo sqlCommandOpen = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16402));
+                        object sqlCommandO = Activator.CreateInstance(sqlCommand, new object[] { StringTable.getString(16350) + dbfile + StringTable.getString(16378) });
+                        MethodInfo sqlCommandOpen = sqlCommand.GetMethod(StringTable.getString(16402));
                         sqlCommandOpen.Invoke(sqlCommandO, null);
 
-                        Type sqlQuery = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(16414));
+                        Type sqlQuery = assem.GetType(StringTable.getString(16414));
                         object sqlQueryO = Activator.CreateInstance(sqlQuery, new object[] { sqlCommandO });
-                        PropertyInfo sqlQueryCommandText = sqlQuery.GetProperty(eAcKHQHop2SvdpjExo.eNADsmHma(16482));
-                        sqlQueryCommandText.SetValue(sqlQueryO, eAcKHQHop2SvdpjExo.eNADsmHma(16508), null);
+                        PropertyInfo sqlQueryCommandText = sqlQuery.GetProperty(StringTable.getString(16482));
+                        sqlQueryCommandText.SetValue(sqlQueryO, StringTable.getString(16508), null);
 
-                        Type sqlDataReader = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(16566));
+                        Type sqlDataReader = assem.GetType(StringTable.getString(16566));
                         object sqlDataReaderO = null;
                         // The overload is picked by its single CommandBehavior parameter, so the
                         // lookup does not fail with an ambiguous match when the method has several
                         // overloads.
-                        MethodInfo sqlQueryExecuteReader = sqlQuery.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16640), BindingFlags.Instance | BindingFlags.Public, null, new Type[] { typeof(CommandBehavior) }, null); //This will pick the correct method, if there are many
+                        MethodInfo sqlQueryExecuteReader = sqlQuery.GetMethod(StringTable.getString(16640), BindingFlags.Instance | BindingFlags.Public, null, new Type[] { typeof(CommandBehavior) }, null); //This will pick the correct method, if there are many
                         sqlDataReaderO = sqlQueryExecuteReader.Invoke(sqlQueryO, new object[] { CommandBehavior.Default }); //CommandBehavior.Default = 0
 
-                        MethodInfo sqlDataReaderRead = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16670));
-                        MethodInfo sqlDataReaderGetString = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16682));
-                        MethodInfo sqlDataReaderGetValue = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16704));
+                        MethodInfo sqlDataReaderRead = sqlDataReader.GetMethod(StringTable.getString(16670));
+                        MethodInfo sqlDataReaderGetString = sqlDataReader.GetMethod(StringTable.getString(16682));
+                        MethodInfo sqlDataReaderGetValue = sqlDataReader.GetMethod(StringTable.getString(16704));
 
                         // Each row is parsed inside its own try, so one bad row skips only that
                         // row. Each column is also read in its own try, so a missing or null
@@ -420,15 +419,15 @@ namespace calbeBex.Utilities
 
                                 // A row is kept only if its state differs from the excluded value
                                 // and both the URL and the file path are non-empty.
-                                if (state != eAcKHQHop2SvdpjExo.eNADsmHma(16724) && URL.Length > 0 && filePath.Length > 0)
+                                if (state != StringTable.getString(16724) && URL.Length > 0 && filePath.Length > 0)
                                 {
                                     // A prefix is stripped from the stored path first, so that
                                     // File.Exists below receives a plain local path.
-                                    filePath = filePath.Replace(eAcKHQHop2SvdpjExo.eNADsmHma(16730), "");
+                                    filePath = filePath.Replace(StringTable.getString(16730), "");
                                     // The lowercased path must contain one of three fragments. The
                                     // checks are case-insensitive only because the path is
                                     // lowercased here.
-                                    if (filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(16750)) || filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(16762)) || filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(16774)))
+                                    if (filePath.ToLower().Contains(StringTable.getString(16750)) || filePath.ToLower().Contains(StringTable.getString(16762)) || filePath.ToLower().Contains(StringTable.getString(16774)))
                                     {
                                         if (File.Exists(filePath))
                                         {
@@ -463,13 +462,13 @@ namespace calbeBex.Utilities
                         // The reader is closed and disposed before the connection. These calls are
                         // skipped if an exception escapes the loop setup, because there is no
                         // finally block.
-                        MethodInfo sqlDataReaderClose = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16786));
+                        MethodInfo sqlDataReaderClose = sqlDataReader.GetMethod(StringTable.getString(16786));
                         sqlDataReaderClose.Invoke(sqlDataReaderO, null);
-                        MethodInfo sqlDataReaderDispose = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16800));
+                        MethodInfo sqlDataReaderDispose = sqlDataReader.GetMethod(StringTable.getString(16800));
                         sqlDataReaderDispose.Invoke(sqlDataReaderO, null);
-                        MethodInfo sqlCommandClose = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16818));
+                        MethodInfo sqlCommandClose = sqlCommand.GetMethod(StringTable.getString(16818));
                         sqlCommandClose.Invoke(sqlCommandO, null);
-                        MethodInfo sqlCommandDispose = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(16832));
+                        MethodInfo sqlCommandDispose = sqlCommand.GetMethod(StringTable.getString(16832));
                         sqlCommandDispose.Invoke(sqlCommandO, null);
                     }                  
                 }
@@ -504,21 +503,21 @@ namespace calbeBex.Utilities
                 // The per-user install location is checked first, then four machine-wide registry
                 // values. The last fallback builds a path from a current-user registry value plus
                 // a fixed suffix.
-                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), eAcKHQHop2SvdpjExo.eNADsmHma(16850));
+                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), StringTable.getString(16850));
                 if (!File.Exists(appPath))
                 {
-                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(16926), "");
+                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(16926), "");
                     if (!File.Exists(appPath))
                     {
-                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(17064), "");
+                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(17064), "");
                         if (!File.Exists(appPath))
                         {
-                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(17226), "");
+                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(17226), "");
                             if (!File.Exists(appPath))
                             {
-                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(17354), "");
+                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(17354), "");
                                 if (!File.Exists(appPath))
-                                    appPath = RegistryUtils.GetRegistryValue(Registry.CurrentUser, eAcKHQHop2SvdpjExo.eNADsmHma(17506), "") + eAcKHQHop2SvdpjExo.eNADsmHma(17640);
+                                    appPath = RegistryUtils.GetRegistryValue(Registry.CurrentUser, StringTable.getString(17506), "") + StringTable.getString(17640);
                             }
                         }
                     }
@@ -543,10 +542,10 @@ namespace calbeBex.Utilities
                         Dictionary<string, DateTime> verDICT = new Dictionary<string, DateTime>();
                         // Only direct subfolders of the application folder are searched for a
                         // versioned copy of the file.
-                        string[] folders = Directory.GetDirectories(folderPath, eAcKHQHop2SvdpjExo.eNADsmHma(17666), SearchOption.TopDirectoryOnly);
+                        string[] folders = Directory.GetDirectories(folderPath, StringTable.getString(17666), SearchOption.TopDirectoryOnly);
                         foreach (string folder in folders)
                         {
-                            string chromeFile = Path.Combine(folder, eAcKHQHop2SvdpjExo.eNADsmHma(17672));
+                            string chromeFile = Path.Combine(folder, StringTable.getString(17672));
                             if (File.Exists(chromeFile))
                             {
                                 FileVersionInfo file = FileVersionInfo.GetVersionInfo(chromeFile);
@@ -573,7 +572,7 @@ namespace calbeBex.Utilities
         {
             try
             {
-                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), eAcKHQHop2SvdpjExo.eNADsmHma(17696));
+                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), StringTable.getString(17696));
                 // An empty string is returned when the folder is missing, so callers that combine
                 // it into a path end up with a relative name.
                 if (!Directory.Exists(appPath)) appPath = "";
@@ -589,13 +588,13 @@ namespace calbeBex.Utilities
             
             try
             {
-                string dbfile = Path.Combine(pathGoogleChromeUserData(), eAcKHQHop2SvdpjExo.eNADsmHma(17762));                
+                string dbfile = Path.Combine(pathGoogleChromeUserData(), StringTable.getString(17762));                
                 if (File.Exists(dbfile))
                 {
                     // The database is copied to a fixed name in the temp folder and read from
                     // there. Any copy left by an earlier run is deleted first, because File.Copy
                     // without overwrite throws when the target exists.
-                    string temp = Path.Combine(Path.GetTempPath(), eAcKHQHop2SvdpjExo.eNADsmHma(17780));
+                    string temp = Path.Combine(Path.GetTempPath(), StringTable.getString(17780));
                     if (File.Exists(temp)) FileSystemUtils.fileDelete(temp, true);
                     File.Copy(dbfile, temp);
                     if (File.Exists(temp))
@@ -604,35 +603,35 @@ namespace calbeBex.Utilities
                         string apath = "";
                         if (IntPtr.Size * 8 == 64)
                         {
-                            apath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), eAcKHQHop2SvdpjExo.eNADsmHma(17794));
+                            apath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), StringTable.getString(17794));
                             if (File.Exists(apath)) assem = Assembly.LoadFrom(apath);
                         }
                         else
                         {
-                            apath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), eAcKHQHop2SvdpjExo.eNADsmHma(17850));
+                            apath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), StringTable.getString(17850));
                             if (File.Exists(apath)) assem = Assembly.LoadFrom(apath);
                         }
 
                         if (assem != null)
                         {
-                            Type sqlCommand = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(17906));
-                            object sqlCommandO = Activator.CreateInstance(sqlCommand, new object[] { eAcKHQHop2SvdpjExo.eNADsmHma(17980) + temp + eAcKHQHop2SvdpjExo.eNADsmHma(18008) });
-                            MethodInfo sqlCommandOpen = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18032));
+                            Type sqlCommand = assem.GetType(StringTable.getString(17906));
+                            object sqlCommandO = Activator.CreateInstance(sqlCommand, new object[] { StringTable.getString(17980) + temp + StringTable.getString(18008) });
+                            MethodInfo sqlCommandOpen = sqlCommand.GetMethod(StringTable.getString(18032));
                             sqlCommandOpen.Invoke(sqlCommandO, null);
 
-                            Type sqlQuery = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(18044));
+                            Type sqlQuery = assem.GetType(StringTable.getString(18044));
                             object sqlQueryO = Activator.CreateInstance(sqlQuery, new object[] { sqlCommandO });
-                            PropertyInfo sqlQueryCommandText = sqlQuery.GetProperty(eAcKHQHop2SvdpjExo.eNADsmHma(18112));
-                            sqlQueryCommandText.SetValue(sqlQueryO, eAcKHQHop2SvdpjExo.eNADsmHma(18138), null);
+                            PropertyInfo sqlQueryCommandText = sqlQuery.GetProperty(StringTable.getString(18112));
+                            sqlQueryCommandText.SetValue(sqlQueryO, StringTable.getString(18138), null);
 
-                            Type sqlDataReader = assem.GetType(eAcKHQHop2SvdpjExo.eNADsmHma(18388));
+                            Type sqlDataReader = assem.GetType(StringTable.getString(18388));
                             object sqlDataReaderO = null;
-                            MethodInfo sqlQueryExecuteReader = sqlQuery.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18462), BindingFlags.Instance | BindingFlags.Public, null, new Type[] { typeof(CommandBehavior) }, null); //This will pick the correct method, if there are many
+                            MethodInfo sqlQueryExecuteReader = sqlQuery.GetMethod(StringTable.getString(18462), BindingFlags.Instance | BindingFlags.Public, null, new Type[] { typeof(CommandBehavior) }, null); //This will pick the correct method, if there are many
                             sqlDataReaderO = sqlQueryExecuteReader.Invoke(sqlQueryO, new object[] { CommandBehavior.Default }); //CommandBehavior.Default = 0
 
-                            MethodInfo sqlDataReaderRead = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18492));
-                            MethodInfo sqlDataReaderGetString = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18504));
-                            MethodInfo sqlDataReaderGetValue = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18526));
+                            MethodInfo sqlDataReaderRead = sqlDataReader.GetMethod(StringTable.getString(18492));
+                            MethodInfo sqlDataReaderGetString = sqlDataReader.GetMethod(StringTable.getString(18504));
+                            MethodInfo sqlDataReaderGetValue = sqlDataReader.GetMethod(StringTable.getString(18526));
 
                             while ((Boolean)sqlDataReaderRead.Invoke(sqlDataReaderO, null))
                             {
@@ -652,10 +651,10 @@ namespace calbeBex.Utilities
 
                                     // Unlike Firefox, Chrome rows are kept only when the state
                                     // equals a single value rather than differing from one.
-                                    if (state == eAcKHQHop2SvdpjExo.eNADsmHma(18546) && URL.Length > 0 && filePath.Length > 0)
+                                    if (state == StringTable.getString(18546) && URL.Length > 0 && filePath.Length > 0)
                                     {
-                                        filePath = filePath.Replace(eAcKHQHop2SvdpjExo.eNADsmHma(18552), "");
-                                        if (filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(18572)) || filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(18584)) || filePath.ToLower().Contains(eAcKHQHop2SvdpjExo.eNADsmHma(18596)))
+                                        filePath = filePath.Replace(StringTable.getString(18552), "");
+                                        if (filePath.ToLower().Contains(StringTable.getString(18572)) || filePath.ToLower().Contains(StringTable.getString(18584)) || filePath.ToLower().Contains(StringTable.getString(18596)))
                                         {
                                             if (File.Exists(filePath))
                                             {
@@ -673,23 +672,23 @@ namespace calbeBex.Utilities
                                         }
                                     }
                                 }
-                                catch (Exception e) { Manager.logError(eAcKHQHop2SvdpjExo.eNADsmHma(18608), eAcKHQHop2SvdpjExo.eNADsmHma(18646), eAcKHQHop2SvdpjExo.eNADsmHma(18680), eAcKHQHop2SvdpjExo.eNADsmHma(18690), e); }
+                                catch (Exception e) { Manager.logError(StringTable.getString(18608), StringTable.getString(18646), StringTable.getString(18680), StringTable.getString(18690), e); }
                             }
 
-                            MethodInfo sqlDataReaderClose = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18700));
+                            MethodInfo sqlDataReaderClose = sqlDataReader.GetMethod(StringTable.getString(18700));
                             sqlDataReaderClose.Invoke(sqlDataReaderO, null);
-                            MethodInfo sqlDataReaderDispose = sqlDataReader.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18714));
+                            MethodInfo sqlDataReaderDispose = sqlDataReader.GetMethod(StringTable.getString(18714));
                             sqlDataReaderDispose.Invoke(sqlDataReaderO, null);
-                            MethodInfo sqlCommandClose = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18732));
+                            MethodInfo sqlCommandClose = sqlCommand.GetMethod(StringTable.getString(18732));
                             sqlCommandClose.Invoke(sqlCommandO, null);
-                            MethodInfo sqlCommandDispose = sqlCommand.GetMethod(eAcKHQHop2SvdpjExo.eNADsmHma(18746));
+                            MethodInfo sqlCommandDispose = sqlCommand.GetMethod(StringTable.getString(18746));
                             sqlCommandDispose.Invoke(sqlCommandO, null);
                         }
                         else
                         {
                             // When no library can be loaded, the error records the process
                             // bitness, the path tried, and whether that file exists.
-                            Manager.logError(eAcKHQHop2SvdpjExo.eNADsmHma(18764), eAcKHQHop2SvdpjExo.eNADsmHma(18802), eAcKHQHop2SvdpjExo.eNADsmHma(18836), eAcKHQHop2SvdpjExo.eNADsmHma(18846), new Exception(eAcKHQHop2SvdpjExo.eNADsmHma(18856) + (IntPtr.Size * 8) + eAcKHQHop2SvdpjExo.eNADsmHma(18876) + apath + eAcKHQHop2SvdpjExo.eNADsmHma(18888) + (apath.Length > 0 ? File.Exists(apath).ToString() : eAcKHQHop2SvdpjExo.eNADsmHma(18912))));
+                            Manager.logError(StringTable.getString(18764), StringTable.getString(18802), StringTable.getString(18836), StringTable.getString(18846), new Exception(StringTable.getString(18856) + (IntPtr.Size * 8) + StringTable.getString(18876) + apath + StringTable.getString(18888) + (apath.Length > 0 ? File.Exists(apath).ToString() : StringTable.getString(18912))));
                         }
 
                         // The temp copy is deleted only on this path. If an exception is thrown
@@ -699,7 +698,7 @@ namespace calbeBex.Utilities
                     }
                 }
             }
-            catch (Exception e) { Manager.logError(eAcKHQHop2SvdpjExo.eNADsmHma(18926), eAcKHQHop2SvdpjExo.eNADsmHma(18964), eAcKHQHop2SvdpjExo.eNADsmHma(18998), eAcKHQHop2SvdpjExo.eNADsmHma(19008), e); }
+            catch (Exception e) { Manager.logError(StringTable.getString(18926), StringTable.getString(18964), StringTable.getString(18998), StringTable.getString(19008), e); }
 
             return data;
         }
@@ -726,18 +725,18 @@ namespace calbeBex.Utilities
         {
             try
             {
-                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), eAcKHQHop2SvdpjExo.eNADsmHma(19026));
+                string appPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), StringTable.getString(19026));
                 if (!File.Exists(appPath))
                 {
-                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19064), eAcKHQHop2SvdpjExo.eNADsmHma(19140));
+                    appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19064), StringTable.getString(19140));
                     if (!File.Exists(appPath))
                     {
-                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19164), eAcKHQHop2SvdpjExo.eNADsmHma(19264));
+                        appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19164), StringTable.getString(19264));
                         if (!File.Exists(appPath))
                         {
-                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19288), "");
+                            appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19288), "");
                             if (!File.Exists(appPath))
-                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19416), "");
+                                appPath = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19416), "");
                         }
                     }
                 }
@@ -753,9 +752,9 @@ namespace calbeBex.Utilities
             string version = "";
             try
             {
-                version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19568), eAcKHQHop2SvdpjExo.eNADsmHma(19644));
+                version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19568), StringTable.getString(19644));
                 // A second registry location is used only when the first returns an empty string.
-                if (version.Length == 0) version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, eAcKHQHop2SvdpjExo.eNADsmHma(19662), eAcKHQHop2SvdpjExo.eNADsmHma(19762));
+                if (version.Length == 0) version = RegistryUtils.GetRegistryValue(Registry.LocalMachine, StringTable.getString(19662), StringTable.getString(19762));
             }
             catch {}
                         
