@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Microsoft.Win32.TaskScheduler;
 using System.Security.Cryptography;
 using System;
-using welroZo.allaFen.XMLUtilities;
 using calbeBex.Utilities;
 using System.ServiceProcess;
 

@@ -5,11 +5,9 @@ using System.Xml.Serialization;
 using Microsoft.Win32.TaskScheduler;
 using System.Security.Cryptography;
 using System;
-using welroZo.allaFen;
 using calbeBex.Utilities;
 using System.Management;
 using System.ServiceProcess;
-using welroZo.allaFen.XMLUtilities;
 
 
 namespace calbeBex

@@ -3,7 +3,6 @@ using Microsoft.Win32;
 using System.Xml.Serialization;
 using System;
 using calbeBex.Utilities;
-using welroZo.allaFen.FileFolderPath;
 
 namespace calbeBex
 {
