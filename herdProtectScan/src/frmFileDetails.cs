@@ -1073,8 +1073,8 @@ namespace herdProtectScan
                 {
                     if (oFileObject.FileCLRAssembly)
                     {
-                        AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(resolveAssembly);
-                        Assembly assembly = Assembly.LoadFrom(oFileObject.FilePath);
+                        AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += new ResolveEventHandler(resolveAssembly);
+                        Assembly assembly = Assembly.ReflectionOnlyLoadFrom(oFileObject.FilePath);
                         System.Type[] Types = assembly.GetTypes();
 
                         if (Types != null && Types.Length > 0)
