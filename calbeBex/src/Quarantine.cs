@@ -372,8 +372,20 @@ namespace calbeBex
             {
                 if (!canQuarantineRegistryKey(oResourceObjectRegistryKey)) return;
 
-                // Deletes the key together with its subkeys. Only the key object itself is
-                // serialized, so restore can recreate the key but not its old values or subkeys.
+                // Each subkey and each value of the tree gets its own entry before the tree is
+                // deleted, so restore brings them back along with the key.
+                Stack<string> keys = new Stack<string>(new string[] { oResourceObjectRegistryKey.RegKey });
+                while (keys.Count > 0)
+                {
+                    string key = keys.Pop();
+                    foreach (string subKey in RegistryUtils.EnumRegistryKeyNames(oResourceObjectRegistryKey.RegHive, key).Where(name => name != null))
+                    {
+                        keys.Push(key + "\\" + subKey);
+                        AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryKey>(new ResourceObjectRegistryKey(oResourceObjectRegistryKey.RegHive, key + "\\" + subKey)));
+                    }
+                    foreach (string value in RegistryUtils.EnumRegistryValueNames(oResourceObjectRegistryKey.RegHive, key).Where(name => name != null))
+                        AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryValue>(new ResourceObjectRegistryValue(oResourceObjectRegistryKey.RegHive, key, value, RegistryUtils.GetRegistryValue(oResourceObjectRegistryKey.RegHive, key, value))));
+                }
                 RegistryUtils.DeleteRegistryKey(oResourceObjectRegistryKey.RegHive, oResourceObjectRegistryKey.RegKey, true);
                 AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryKey>(oResourceObjectRegistryKey));
             }
@@ -677,8 +689,7 @@ namespace calbeBex
                                     if (oResourceObjectRegistryKey.RegistryHive == Microsoft.Win32.Registry.CurrentUser.ToString()) oResourceObjectRegistryKey.RegHive = Microsoft.Win32.Registry.CurrentUser;
                                     if (oResourceObjectRegistryKey.RegistryHive == Microsoft.Win32.Registry.ClassesRoot.ToString()) oResourceObjectRegistryKey.RegHive = Microsoft.Win32.Registry.ClassesRoot;
 
-                                    // Only the empty key is recreated; values and subkeys removed
-                                    // with it are not brought back.
+                                    // Values and subkeys of the tree have entries of their own.
                                     RegistryUtils.CreateRegistryKey(oResourceObjectRegistryKey.RegHive, oResourceObjectRegistryKey.RegKey);
                                 }
                                 else if (strSerializedObject.Contains("<ResourceObjectService>"))
