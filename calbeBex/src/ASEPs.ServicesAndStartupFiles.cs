@@ -473,10 +473,9 @@ namespace calbeBex
                                 // is dropped from both outputs.
                                 if (File.Exists(filename))
                                 {
-                                    // The hash is taken from the entry found in the folder, not
-                                    // from the resolved target, so for a shortcut the .lnk file
-                                    // itself is hashed while the target is what gets recorded.
-                                    if (matchFileHash.Length > 0 && FileSystemUtils.fileMD5(file) == matchFileHash || matchFileHash.Length == 0)
+                                    // The hash is taken from the recorded file, so for a shortcut
+                                    // it is the target's, not the .lnk file's.
+                                    if (matchFileHash.Length > 0 && FileSystemUtils.fileMD5(filename) == matchFileHash || matchFileHash.Length == 0)
                                     {
                                         fileNames.Add(filename.ToLower());
                                         if (ASEPObjects != null)
@@ -578,10 +577,9 @@ namespace calbeBex
                                 // is dropped from both outputs.
                                 if (File.Exists(filename))
                                 {
-                                    // The hash is taken from the entry found in the folder, not
-                                    // from the resolved target, so for a shortcut the .lnk file
-                                    // itself is hashed while the target is what gets recorded.
-                                    if (matchFileHash.Length > 0 && FileSystemUtils.fileMD5(file) == matchFileHash || matchFileHash.Length == 0)
+                                    // The hash is taken from the recorded file, so for a shortcut
+                                    // it is the target's, not the .lnk file's.
+                                    if (matchFileHash.Length > 0 && FileSystemUtils.fileMD5(filename) == matchFileHash || matchFileHash.Length == 0)
                                     {
                                         fileNames.Add(filename.ToLower());
                                         if (ASEPObjects != null)
