@@ -329,7 +329,7 @@ namespace calbeBex {
     public static List<string> getAutomationObjects(string matchFileHash, ref List<ASEPObject> ASEPObjects) {
       var returnList = new List<string>();
       try {
-        string sCatID = "{}";
+        string sCatID = "{40FC6ED5-2438-11cf-A3DB-080036F12502}";
         List<string> CLSIDs = FileSystemUtils.getCLSIDsByImplementedCategories(sCatID);
 
         foreach (var item in CLSIDs) {
