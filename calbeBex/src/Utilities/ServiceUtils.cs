@@ -416,11 +416,15 @@ namespace calbeBex.Utilities
 			bool result = false;
 			try
 			{
-				// Only a Running service is stopped first; the start is attempted regardless of
-				// whether the stop succeeded.
+				// Only a Running service is stopped first. serviceStop counts a stop still pending
+				// as success, and Start throws on it, so the start waits for Stopped; a service
+				// not stopped within 20 seconds ends here with false.
 				if (isServiceRunning(ServiceName))
 				{
 					serviceStop(ServiceName);
+					ServiceController serviceController = new ServiceController(ServiceName);
+					serviceController.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0, 0, 20));
+					serviceController.Dispose();
 				}
 				result = serviceStart(ServiceName);
 			}
