@@ -177,7 +177,7 @@ namespace calbeBex
 
         /// <summary>
         /// Central dispatcher that every public overload reaches. An empty matchASEP runs every
-        /// category below. Otherwise only the getter whose ASEP_ constant equals matchASEP runs. An
+        /// category below but the last group. Otherwise only the getter whose ASEP_ constant equals matchASEP runs. An
         /// unknown name runs nothing and gives an empty list. matchFileHash is handed to each
         /// getter unchanged, and an empty string is what the other overloads pass when they want no
         /// hash filter. The returned list holds paths only; entry details are added to ASEPObjects.
@@ -289,6 +289,14 @@ namespace calbeBex
                         if (matchASEP == "" || matchASEP == ASEP_GoogleChromePlugins)									{ resourcePaths.AddRange(getGoogleChromePlugins(matchFileHash, ref ASEPObjects)); }
                         if (matchASEP == "" || matchASEP == ASEP_MozillaPlugins)										{ resourcePaths.AddRange(getMozillaPlugins(matchFileHash, ref ASEPObjects)); }
                         if (matchASEP == "" || matchASEP == ASEP_MozillaExtensions)									{ resourcePaths.AddRange(getMozillaExtensions(matchFileHash, ref ASEPObjects)); }
+
+						// ########################################################
+						// Scanned only when asked for by name; an empty matchASEP leaves them out
+						// ########################################################
+
+                        if (matchASEP == ASEP_IEPluginExtensions)														{ resourcePaths.AddRange(getIEPluginExtensions(matchFileHash, ref ASEPObjects)); }
+                        if (matchASEP == ASEP_IEPlugins)																{ resourcePaths.AddRange(getIEPlugins(matchFileHash, ref ASEPObjects)); }
+                        if (matchASEP == ASEP_Wallpapers)																{ resourcePaths.AddRange(getWallpapers(matchFileHash, ref ASEPObjects)); }
             }
             catch { }
 
