@@ -81,6 +81,16 @@ namespace Tests
             Assert.Equal(content, File.ReadAllBytes(path));
             File.Delete(path);
 
+            string keyPath = @"Software\" + guid, keyGuid = Guid.NewGuid().ToString();
+            Registry.CurrentUser.CreateSubKey(keyPath + @"\Sub\Empty").Close();
+            Registry.CurrentUser.CreateSubKey(keyPath + @"\Sub").SetValue("Data", "kept");
+            Quarantine.quarantineRegistryKey(keyGuid, "", "", "key", new ResourceObjectRegistryKey(Registry.CurrentUser, keyPath));
+            Assert.Null(Registry.CurrentUser.OpenSubKey(keyPath));
+            Quarantine.restoreQuarantine(keyGuid);
+            Assert.Equal("kept", Registry.CurrentUser.OpenSubKey(keyPath + @"\Sub").GetValue("Data"));
+            Assert.NotNull(Registry.CurrentUser.OpenSubKey(keyPath + @"\Sub\Empty"));
+            Registry.CurrentUser.DeleteSubKeyTree(keyPath);
+
             string catalogue = Quarantine.QuarantineFilePath();
             File.WriteAllText(catalogue, "<Quarantine><Items><Item GUID=\"" + guid + "\">");
             Quarantine.getQuarnatinedGUIDs();
@@ -104,6 +114,39 @@ namespace Tests
             Assert.NotNull(engine.FilePEHeader);
             Assert.True(engine.FilePEHeader.Is32BitHeader);
             Assert.Equal(3, (int)engine.FilePEHeader.OptionalHeader32.Subsystem);
+        }
+
+        [Fact]
+        public void CategoriesAskedForByNameListTheirFiles()
+        {
+            string target = tempFile(new byte[] { 4, 5, 6 });
+            string clsid = @"CLSID\{" + Guid.NewGuid().ToString().ToUpper() + "}";
+            Registry.ClassesRoot.CreateSubKey(clsid + @"\Implemented Categories\{40FC6ED5-2438-11cf-A3DB-080036F12502}").Close();
+            Registry.ClassesRoot.CreateSubKey(clsid + @"\InprocServer32").SetValue("", target);
+            Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop").SetValue("Wallpaper", target);
+            // A shortcut in a startup folder: the folder and the shortcut suffix are hidden strings,
+            // which the stand-in hands back as their ids.
+            string shortcut = Path.Combine(Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "117162")).FullName, "link117376");
+            byte[] path = System.Text.Encoding.Default.GetBytes(target + "\0\0"), lnk = new byte[0x4C + 28 + path.Length];
+            lnk[0x14] = 2;
+            BitConverter.GetBytes(28).CopyTo(lnk, 0x4C + 16);
+            BitConverter.GetBytes(28 + path.Length - 1).CopyTo(lnk, 0x4C + 24);
+            path.CopyTo(lnk, 0x4C + 28);
+            File.WriteAllBytes(shortcut, lnk);
+            try
+            {
+                List<ASEPObject> aseps = null;
+                Assert.Contains(target.ToLower(), ASEPs.getASEPFilePaths(ASEPs.ASEP_AutomationObjects, ref aseps));
+                Assert.Contains(target.ToLower(), ASEPs.getASEPFilePaths(ASEPs.ASEP_Wallpapers, ref aseps));
+                Assert.Contains(target.ToLower(), ASEPs.getASEPMatchingResourceObjects(calbeBex.Utilities.FileSystemUtils.fileMD5(target), ASEPs.ASEP_StartupFilesUser, ref aseps));
+            }
+            finally
+            {
+                File.Delete(shortcut);
+                Registry.ClassesRoot.DeleteSubKeyTree(clsid);
+                Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop", true).DeleteValue("Wallpaper");
+                File.Delete(target);
+            }
         }
 
         [Fact]
