@@ -177,10 +177,10 @@ namespace calbeBex
 
         /// <summary>
         /// Central dispatcher that every public overload reaches. An empty matchASEP runs every
-        /// category below but the last group. Otherwise only the getter whose ASEP_ constant equals matchASEP runs. An
-        /// unknown name runs nothing and gives an empty list. matchFileHash is handed to each
-        /// getter unchanged, and an empty string is what the other overloads pass when they want no
-        /// hash filter. The returned list holds paths only; entry details are added to ASEPObjects.
+        /// category below but the last group. Otherwise only the getter whose ASEP_ constant equals
+        /// matchASEP runs. An unknown name runs nothing and gives an empty list. matchFileHash is
+        /// handed to each getter unchanged, and an empty string is what the other overloads pass
+        /// when they want no hash filter. The returned list holds paths only; entry details are added to ASEPObjects.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<string> getASEPMatchingResourceObjects(string matchFileHash, string matchASEP, ref List<ASEPObject> ASEPObjects)

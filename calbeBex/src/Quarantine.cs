@@ -380,8 +380,9 @@ namespace calbeBex
                     string key = keys.Pop();
                     foreach (string subKey in RegistryUtils.EnumRegistryKeyNames(oResourceObjectRegistryKey.RegHive, key).Where(name => name != null))
                     {
-                        keys.Push(key + "\\" + subKey);
-                        AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryKey>(new ResourceObjectRegistryKey(oResourceObjectRegistryKey.RegHive, key + "\\" + subKey)));
+                        string subKeyPath = key + "\\" + subKey;
+                        keys.Push(subKeyPath);
+                        AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryKey>(new ResourceObjectRegistryKey(oResourceObjectRegistryKey.RegHive, subKeyPath)));
                     }
                     foreach (string value in RegistryUtils.EnumRegistryValueNames(oResourceObjectRegistryKey.RegHive, key).Where(name => name != null))
                         AddQuarantineEntry(GUID, ASEP, FilePath, DisplayName, ObjectUtils.serialize<ResourceObjectRegistryValue>(new ResourceObjectRegistryValue(oResourceObjectRegistryKey.RegHive, key, value, RegistryUtils.GetRegistryValue(oResourceObjectRegistryKey.RegHive, key, value))));
